@@ -327,6 +327,27 @@ public class CpgPai : PaiArr
     /// <param name="PlayeragangPai">Playeragang pai.</param>
     public void SetLeftPai(List<byte>[] PlayeragangPai)
     {
+        // One value per concealed kong of seats 1..3, in the order the kongs were shown; the
+        // fourth tile is turned up as huTurnRound does.
+        for (int i = 1; i < PlayeragangPai.Length; i++)
+        {
+            if (PlayeragangPai[i] == null)
+                continue;
+            int j = 0;
+            for (int k = 0; k < currOper[i].Count && j < PlayeragangPai[i].Count; k++)
+            {
+                if (currOper[i][k].Oper == PaiOper.OPER_AGANG)
+                {
+                    for (int n = 0; n < cnOperPai; n++)
+                    {
+                        AllPai[i][k * cnOperPai + n].PaiVal = PlayeragangPai[i][j];
+                        AllPai[i][k * cnOperPai + n].SetLaizi(LaiziArr, GangArr);
+                    }
+                    AllPai[i][k * cnOperPai + 3].TurnRound = false;
+                    j++;
+                }
+            }
+        }
     }
     #endregion
 

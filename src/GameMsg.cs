@@ -359,7 +359,7 @@ public class GameMsg : MonoBehaviour {
 			paiLeft.Add(msg.ReadByte());
 		}
 		byte huaNum = msg.ReadByte();
-		List<byte>[] huaPai = new List<byte>[huaNum];
+		List<byte>[] huaPai = new List<byte>[4];
 		for (byte i = 0; i < huaNum; i ++)
 		{
             byte sid = msg.ReadByte();
@@ -567,7 +567,7 @@ public class GameMsg : MonoBehaviour {
     void DealMsg_4_100(MessageDate msg)
     {
         byte by1 = msg.ReadByte();
-        GameRun.Self.currDeskData.rec4_100Cmd = (int)by1;
+        GameRun.Self.currDeskData.rec4_100Cmd = by1;
         if (by1 == 2 && MessageLogic.OnGameOver() == 0)
         {
             uiMainOper.Self.ShowGameOper(2);

@@ -564,6 +564,7 @@ public class GameRun : MonoBehaviour
                         currDeskData.huaNum[playerIndex] += 1;
                     }
                     uiUserinfo.Self.ShowHuaNum(playerIndex);
+                    uiUserinfo.Self.ShowGangfen(playerIndex, oper, hold);
                 }
                 if (oper == PaiOper.OPER_BGANG)
                 {
@@ -573,6 +574,7 @@ public class GameRun : MonoBehaviour
             case PaiOper.OPER_PIZI:
             case PaiOper.OPER_LAIZIG:
             case PaiOper.OPER_BUHUA:
+                playerBuhuaPai.ShowOper(playerIndex, oper, pai);
                 if(hold!=(int)StateHold.BUHUA_IsReconnent)
                 {
                     currDeskData.huaNum[playerIndex] += 1;
@@ -713,7 +715,7 @@ public class GameRun : MonoBehaviour
                     case PaiOper.OPER_CHUPAI:
                         {
                             dapai[opidx].Add(paival);
-                            mjHelper.Re_Oper(opidx, oper, paival);
+                            mjHelper.Re_Oper(opidx, oper, paival, 0);
                         }
                         break;
                     case PaiOper.OPER_CHI_L:
@@ -736,7 +738,7 @@ public class GameRun : MonoBehaviour
                             operidx[opidx1].Add(opidx);
                             dachuArr[i + 1][0] = 0;
                             dachuArr[i + 2][0] = 0;
-                            mjHelper.Re_Oper(opidx1, oper, m);
+                            mjHelper.Re_Oper(opidx1, oper, m, 0);
                         }
                         break;
                     case PaiOper.OPER_MGANG:
@@ -749,7 +751,7 @@ public class GameRun : MonoBehaviour
                             dachuArr[i + 2][0] = 0;
                             dachuArr[i + 3][0] = 0;
                             gangNum ++;
-                            mjHelper.Re_Oper(opidx1, oper, paival);
+                            mjHelper.Re_Oper(opidx1, oper, paival, 0);
                         }
                         break;
                     case PaiOper.OPER_BGANG:
@@ -758,7 +760,7 @@ public class GameRun : MonoBehaviour
                             operway[opidx].Add(oper);
                             operidx[opidx].Add(opidx);
                             gangNum ++;
-                            mjHelper.Re_Oper(opidx, oper, paival);
+                            mjHelper.Re_Oper(opidx, oper, paival, 0);
                         }
                         break;
                     case PaiOper.OPER_AGANG:
@@ -770,7 +772,7 @@ public class GameRun : MonoBehaviour
                             dachuArr[i + 2][0] = 0;
                             dachuArr[i + 3][0] = 0;
                             gangNum ++;
-                            mjHelper.Re_Oper(opidx, oper, paival);
+                            mjHelper.Re_Oper(opidx, oper, paival, 0);
                         }
                         break;
                     case PaiOper.OPER_PIZI:
@@ -778,7 +780,7 @@ public class GameRun : MonoBehaviour
                     case PaiOper.OPER_BUHUA:
                         operpai[opidx].Add(paival);
                         gangNum++;
-                        mjHelper.Re_Oper(opidx, oper, paival);
+                        mjHelper.Re_Oper(opidx, oper, paival, 0);
                         break;
                     default:
                         break;
@@ -796,6 +798,7 @@ public class GameRun : MonoBehaviour
         playerCpgPai.ReConnect(otherpai, operway, operidx);
         playerDeskPai.ReConncet(zhuangidx, saizi, leftNum, gangNum, pizi);
         playerDachupai.ReConncet(dapai, currplayeridx);
+        playerBuhuaPai.ReConncet(operpai);
 
         mjHelper.ReConncet(laiziArr, gangArr, mypai, otherpai[0], operway[0]);
         if (waitfor == 10)

@@ -358,6 +358,7 @@ public class MJHelper
             checkBugang(val);
         }
         checkHu(val);
+        checkTing();
     }
 
     public void CheckHaidinao(byte val)
@@ -375,6 +376,7 @@ public class MJHelper
             checkAngang();
             checkBugang(0);
         }
+        checkTing();
     }
 
     private void checkChi(Majiang pai)
@@ -910,7 +912,7 @@ public class MJHelper
                 {
                     Array.Copy(hands, tmp, CNT_STRING_MAX_MAJIANG);
                     tmp[i] -= 1;
-                    tmp[ANYTHING_MAJIANG] = 1;
+                    tmp[ANYTHING_MAJIANG] += 1;
                     if (hu7Dui(tmp) == 1)
                     {
                         Array.Copy(hands, tmp, CNT_STRING_MAX_MAJIANG);                        
@@ -929,7 +931,7 @@ public class MJHelper
                 {
                     Array.Copy(hands, tmp, CNT_STRING_MAX_MAJIANG);
                     tmp[i] -= 1;
-                    tmp[ANYTHING_MAJIANG] = 1;
+                    tmp[ANYTHING_MAJIANG] += 1;
                     if (hu23333(tmp))
                     {
                         Array.Copy(hands, tmp, CNT_STRING_MAX_MAJIANG);

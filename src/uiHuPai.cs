@@ -41,6 +41,16 @@ public class uiHuPai : MonoBehaviour
 
 	public void Show(GameHuRet ret)
 	{
+		objself.SetActive(true);
+		txtDijin.text = ret.fangjiandijin.ToString();
+		txtHuType.text = ret.losecount > 1 ? GameString.cnString.RET_ZIMO : GameString.cnString.RET_DIANPAO;
+		for (int i = 0; i < txtHuname.Length; i++)
+		{
+			txtHuname[i].text = i < ret.huname.Count ? ret.huname[i] : string.Empty;
+			txtHufan[i].text = i < ret.hufanshu.Count ? ret.hufanshu[i] : string.Empty;
+		}
+		//每个输家付 底金*财富倍率*番数
+		StartCoroutine(numberAni(txtDefen, 0, (long)ret.fangjiandijin * ret.caifubeilv * ret.winfan * ret.losecount, "+", 1f));
 	}
 
 	/// <summary>

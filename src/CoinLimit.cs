@@ -1,0 +1,4 @@
+public class CoinLimit
+{
+    public long limitMin;
+}

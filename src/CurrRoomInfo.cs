@@ -1,0 +1,5 @@
+public class CurrRoomInfo
+{
+    public int roomIndex;
+    public int coinType;
+}

@@ -1,0 +1,4 @@
+public static class HallConfig
+{
+    public static string packageName = (string)GameConfig.Settings["packageName"];
+}

@@ -1,0 +1,4 @@
+public static class UIType
+{
+    public const int Tips = 2;
+}

@@ -1,0 +1,6 @@
+public enum U_ITEM
+{
+    CANDLE = 4,
+    KULOU = 5,
+    ROSE = 6,
+}

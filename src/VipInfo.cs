@@ -1,0 +1,4 @@
+public class VipInfo
+{
+    public int VipLevel;
+}

@@ -1,0 +1,5 @@
+public class giftrec
+{
+    public string id;
+    public string num;
+}
