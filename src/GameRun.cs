@@ -495,6 +495,7 @@ public class GameRun : MonoBehaviour
         currDeskData.DeskLeftPai = leftnum - 1;
         currDeskData.CurrPaiVal = 0;
         currDeskData.CurrPlayerIndex = playerIndex;
+        currDeskData.CurrPlayerSeat = Desk.Players[playerIndex].Siteid;
         currDeskData.huaNum[playerIndex] = huaNum;
         uiUserinfo.Self.ShowHuaNum(playerIndex);
         deskSeat.ShowLeft(currDeskData.DeskLeftPai);

@@ -34,12 +34,18 @@ public class Table : IDisposable
             Desk.SetPlayer(p);
         }
         Room.currRoomInfo = new CurrRoomInfo();
+        Desk.DeskType = 0;
+        Desk.Owner = 0;
+        Desk.DeskPwd = string.Empty;
+        MessageLogic.IsInGameing = false;
+        MessageLogic.IsInSuanFen = false;
         MessageLogic.G_SuanFenOverState = 0;
         Server = new FrameServer(0, 0, AppContext.BaseDirectory);
         Server.Start();
         GameConfig.Host = "127.0.0.1";
         GameConfig.Port = Server.TcpPort;
         GameConfig.WebUrl = "http://127.0.0.1:" + Server.HttpPort + "/";
+        GameConfig.URL_GameAdPic = GameConfig.WebUrl + "ad/{0}/{1}";
         Scene = TableScene.Build();
         MessageLogic.event_MessageArrivaled += m => Interlocked.Increment(ref arrived);
         Run(0.1f);
