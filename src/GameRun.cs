@@ -495,7 +495,6 @@ public class GameRun : MonoBehaviour
         currDeskData.DeskLeftPai = leftnum - 1;
         currDeskData.CurrPaiVal = 0;
         currDeskData.CurrPlayerIndex = playerIndex;
-        currDeskData.CurrPlayerSeat = Desk.Players[playerIndex].Siteid;
         currDeskData.huaNum[playerIndex] = huaNum;
         uiUserinfo.Self.ShowHuaNum(playerIndex);
         deskSeat.ShowLeft(currDeskData.DeskLeftPai);
@@ -540,7 +539,13 @@ public class GameRun : MonoBehaviour
             case PaiOper.OPER_CHUPAI:
                 if (playerIndex != 0)
                 {
+                    currDeskData.CurrPlayerIndex = playerIndex;
+                    currDeskData.CurrPlayerSeat = Desk.Players[playerIndex].Siteid;
                     StartCoroutine(playDapaiAni(playerIndex, pai));
+                }
+                else
+                {
+                    uiGameOper.Self.ShowTingBtn(mjHelper.CurrCanhuPai != null);
                 }
                 break;
             case PaiOper.OPER_CHI_L:

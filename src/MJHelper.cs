@@ -200,6 +200,17 @@ public class MJHelper
                 {
                     if (MyHandsPai[pai] > 0)
                         MyHandsPai[pai] -= 1;
+                    sbyte[] hands = new sbyte[CNT_STRING_MAX_MAJIANG];
+                    Array.Copy(MyHandsPai, hands, CNT_STRING_MAX_MAJIANG);
+                    if (CurrLaizi != null)
+                    {
+                        foreach (byte laizi in CurrLaizi)
+                        {
+                            hands[ANYTHING_MAJIANG] += hands[laizi];
+                            hands[laizi] = 0;
+                        }
+                    }
+                    CurrCanhuPai = GetCanHuPai(hands);
                 }
                 DeskShow[pai] += 1;
                 break;

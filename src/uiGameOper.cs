@@ -542,6 +542,10 @@ public class uiGameOper : MonoBehaviour
 			{
 				GameRun.Self.pengClick = true;
 			}
+			if (ret[i].Oper == PaiOper.OPER_HU)
+			{
+				GameRun.Self.currDeskData.FlgNeedGuoZhuang = true;
+			}
 		}
 		if (gameBtnArr[4].activeSelf)
 		{

@@ -255,6 +255,24 @@ public class JobsPlayerTests
             Assert.False(On(t, "UI/Oper/Ting"));
             Hover(t, 21, true);
             Assert.False(On(t, "UI/Oper/Ting"));
+
+            // After playing 40 the button stays and shows the waits; a passed hu is not offered again.
+            Click(t, 40);
+            t.Send("4 21 b:0 b:1 b:40 b:0");
+            t.Run(0.3f);
+            Assert.Equal("btnCTing", Btns(t));
+            t.Get<uiGameOper>().sm_Ting_MouseIn();
+            Assert.Equal(3, Enumerable.Range(0, 9).Count(i => On(t, "UI/Oper/Ting/t" + i)));
+            Play(t, 1, 34);
+            t.Send("4 22 b:0 b:0 l:0 l:0 l:0");
+            t.Run(0.1f);
+            Assert.Contains("btnHu", Btns(t));
+            t.Get<uiGameOper>().sm_guo_click();
+            Play(t, 2, 32);
+            Sent(t, 4, 22, 2);
+            t.Send("4 22 b:0 b:0 l:0 l:0 l:0");
+            t.Run(0.1f);
+            Assert.DoesNotContain("btnHu", Btns(t));
         }
     }
 
