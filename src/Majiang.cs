@@ -172,11 +172,6 @@ public class Majiang : MonoBehaviour
     //from 为空时从当前位置飞到 target 的位置(大小也取 target 的), 家的位置不变
     public void MoveTo(Transform from, Transform target, float time = -1f)
     {
-        if (from != null)
-        {
-            StopTween();
-            transform.localPosition = LocalOf(from);
-        }
         Move(LocalOf(target), target.localScale, time);
     }
 

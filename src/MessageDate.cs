@@ -36,11 +36,6 @@ public class MessageDate
         Put(val, 4);
     }
 
-    public void WriteDate(long val)
-    {
-        Put(val, 8);
-    }
-
     public void WriteDate(string val)
     {
         byte[] b = Encoding.UTF8.GetBytes(val);

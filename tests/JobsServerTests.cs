@@ -145,7 +145,7 @@ public class JobsServerTests
     // The tiles-left counter's two digits (units, tens) as texture offsets.
     static float[] Left(Table t)
     {
-        return new[] { 0, 1 }.Select(i => Obj(t, "Table/DeskSeat/Left" + i).GetComponent<Renderer>().material.mainTextureOffset.x).ToArray();
+        return new[] { 0, 1 }.Select(i => Obj(t, "Table/DeskSeat/Left" + i).GetComponent<Renderer>().material.GetTextureOffset("_MainTex").x).ToArray();
     }
 
     [Fact]

@@ -42,9 +42,8 @@ public class Table : IDisposable
         MessageLogic.G_SuanFenOverState = 0;
         Server = new FrameServer(0, 0, AppContext.BaseDirectory);
         Server.Start();
-        GameConfig.Host = "127.0.0.1";
         GameConfig.Port = Server.TcpPort;
-        GameConfig.WebUrl = "http://127.0.0.1:" + Server.HttpPort + "/";
+        GameConfig.WebUrl = "http://" + GameConfig.Host + ":" + Server.HttpPort + "/";
         GameConfig.URL_GameAdPic = GameConfig.WebUrl + "ad/{0}/{1}";
         Scene = TableScene.Build();
         MessageLogic.event_MessageArrivaled += m => Interlocked.Increment(ref arrived);

@@ -8,7 +8,7 @@ using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
 {
-    public enum Method { Linear, EaseIn, EaseOut, EaseInOut, BounceIn, BounceOut }
+    public enum Method { Linear, EaseIn, EaseInOut, BounceIn }
     public enum Style { Once, Loop, PingPong }
 
     public Method method = Method.Linear;
@@ -134,14 +134,10 @@ public abstract class UITweener : MonoBehaviour
         {
             case Method.EaseIn:
                 return 1f - (float)Math.Cos(t * Math.PI * 0.5);
-            case Method.EaseOut:
-                return (float)Math.Sin(t * Math.PI * 0.5);
             case Method.EaseInOut:
                 return (1f - (float)Math.Cos(t * Math.PI)) * 0.5f;
             case Method.BounceIn:
                 return 1f - Bounce(1f - t);
-            case Method.BounceOut:
-                return Bounce(t);
         }
         return t;
     }

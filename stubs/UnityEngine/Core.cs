@@ -15,16 +15,6 @@ namespace UnityEngine
         public virtual string name { get { return m_Name; } set { m_Name = value; } }
 
         public static Object Instantiate(Object original) { return Engine.Clone(original); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            Object o = Engine.Clone(original);
-            Transform t = o is GameObject ? ((GameObject)o).transform : o is Component ? ((Component)o).transform : null;
-            if (t != null) { t.position = position; t.rotation = rotation; }
-            return o;
-        }
-        public static void Destroy(Object obj) { Engine.Destroy(obj, 0f); }
-        public static void Destroy(Object obj, float t) { Engine.Destroy(obj, t); }
-        public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
         public static void DontDestroyOnLoad(Object obj) { }
         internal Object ShallowCopy() { return (Object)MemberwiseClone(); }
 
@@ -151,30 +141,20 @@ namespace UnityEngine
     public class Component : Object
     {
         internal GameObject m_GameObject;
-        internal bool awoken, started, live;
+        internal bool awoken, started;
 
         public GameObject gameObject { get { return m_GameObject; } }
         public Transform transform { get { return m_GameObject.transform; } }
         public override string name { get { return m_GameObject.name; } set { m_GameObject.name = value; } }
         public Camera camera { get { return GetComponent<Camera>(); } }
-        public Renderer renderer { get { return GetComponent<Renderer>(); } }
-        public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
-        public Collider collider { get { return GetComponent<Collider>(); } }
-        public AudioSource audio { get { return GetComponent<AudioSource>(); } }
         public Animation animation { get { return GetComponent<Animation>(); } }
 
-        public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
         public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
-        public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(); }
-        public T GetComponentInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
-        public void SendMessage(string methodName) { m_GameObject.SendMessage(methodName, null); }
-        public void SendMessage(string methodName, object value) { m_GameObject.SendMessage(methodName, value); }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform m_Parent;
         internal List<Transform> children = new List<Transform>();
@@ -185,7 +165,6 @@ namespace UnityEngine
         public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
         public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value; } }
         public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
-        public Vector3 localEulerAngles { get { return m_LocalRotation.eulerAngles; } set { m_LocalRotation = Quaternion.Euler(value); } }
         public Vector3 lossyScale { get { return m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); } }
 
         // World values: parent's position + parent's rotation * (parent's scale * local); no full matrices.
@@ -204,10 +183,6 @@ namespace UnityEngine
             get { return m_Parent == null ? m_LocalRotation : m_Parent.rotation * m_LocalRotation; }
             set { m_LocalRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
         }
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-        public Vector3 forward { get { return rotation * Vector3.forward; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
 
         /// <summary>Setting the parent keeps the local values.</summary>
         public Transform parent { get { return m_Parent; } set { SetParent(value); } }
@@ -220,7 +195,6 @@ namespace UnityEngine
             if (p != null) p.children.Add(this);
             if (was != gameObject.activeInHierarchy) Engine.ActivationChanged(gameObject, !was);
         }
-        public Transform root { get { return m_Parent == null ? this : m_Parent.root; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
 
@@ -239,39 +213,16 @@ namespace UnityEngine
             return t;
         }
         public Transform FindChild(string name) { return Find(name); }
-        public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.m_Parent) if (t == p) return true; return false; }
-        public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
     }
 
     public class Behaviour : Component
     {
-        bool m_Enabled = true;
-        public bool enabled
-        {
-            get { return m_Enabled; }
-            set
-            {
-                if (value == m_Enabled) return;
-                m_Enabled = value;
-                MonoBehaviour b = this as MonoBehaviour;
-                if (b != null && awoken && gameObject.activeInHierarchy) Engine.Live(b, value);
-            }
-        }
+        public bool enabled { get; set; } = true;
     }
 
     public class MonoBehaviour : Behaviour
     {
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
-        public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, routine); }
-        public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, routine); }
-        public void StopAllCoroutines() { Engine.StopCoroutines(this, null); }
-        public void Invoke(string methodName, float time) { StartCoroutine(Later(methodName, time)); }
-        IEnumerator Later(string methodName, float time)
-        {
-            yield return new WaitForSeconds(time);
-            Engine.Call(this, methodName, null);
-        }
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class YieldInstruction { }
@@ -284,7 +235,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
-        internal IEnumerator routine;
         internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object wait;
         internal float resumeAt;

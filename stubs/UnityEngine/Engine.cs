@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (no renderer): the frame loop, messages, coroutines, Instantiate and Destroy.
+// Stand-in for the Unity engine (no renderer): the frame loop, messages, coroutines and Instantiate.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -8,15 +8,14 @@ namespace UnityEngine
 {
     /// <summary>
     /// Entry of the stand-in engine. Step(dt) runs one frame: Start for new behaviours, FixedUpdate,
-    /// physics (Rigidbody velocity moves its transform), Update, coroutines, LateUpdate, OnGUI,
-    /// WaitForEndOfFrame coroutines, then the destroys of the frame. Reset() drops everything.
+    /// physics (Rigidbody velocity moves its transform), Update, coroutines, OnGUI, then
+    /// WaitForEndOfFrame coroutines. Reset() drops everything.
     /// </summary>
     public static class Engine
     {
         internal static List<GameObject> objects = new List<GameObject>();
         internal static List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         static List<Coroutine> routines = new List<Coroutine>();
-        static List<KeyValuePair<Object, float>> pending = new List<KeyValuePair<Object, float>>();
         static Dictionary<Type, Dictionary<string, MethodInfo>> messages = new Dictionary<Type, Dictionary<string, MethodInfo>>();
 
         /// <summary>Exceptions thrown by messages and coroutines (logged and swallowed as Unity does).</summary>
@@ -39,12 +38,9 @@ namespace UnityEngine
             }
             Each("Update");
             RunRoutines(false);
-            Each("LateUpdate");
             GuiLabels.Clear();
             Each("OnGUI");
             RunRoutines(true);
-            foreach (KeyValuePair<Object, float> p in pending.ToArray())
-                if (p.Value <= Time.time) { pending.Remove(p); DestroyNow(p.Key); }
         }
 
         public static void Reset()
@@ -57,7 +53,6 @@ namespace UnityEngine
             objects.Clear();
             behaviours.Clear();
             routines.Clear();
-            pending.Clear();
             Errors.Clear();
             GuiLabels.Clear();
             Resources.cache.Clear();
@@ -136,18 +131,9 @@ namespace UnityEngine
                 b.awoken = true;
                 Call(b, "Awake", null);
             }
-            if (b.enabled && !b.destroyed && b.gameObject.activeInHierarchy) Live(b, true);
         }
 
-        /// <summary>OnEnable/OnDisable, each once per change.</summary>
-        internal static void Live(MonoBehaviour b, bool on)
-        {
-            if (b.live == on) return;
-            b.live = on;
-            Call(b, on ? "OnEnable" : "OnDisable", null);
-        }
-
-        /// <summary>go's activeInHierarchy turned to now: Awake/OnEnable or OnDisable down the tree.</summary>
+        /// <summary>go's activeInHierarchy turned to now: Awake, or the coroutines stop, down the tree.</summary>
         internal static void ActivationChanged(GameObject go, bool now)
         {
             foreach (Component c in go.comps.ToArray())
@@ -156,11 +142,7 @@ namespace UnityEngine
                 if (now != go.activeInHierarchy) return;
                 if (b == null || b.destroyed) continue;
                 if (now) Wake(b);
-                else if (b.awoken)
-                {
-                    Live(b, false);
-                    StopCoroutines(b, null);
-                }
+                else if (b.awoken) StopCoroutines(b);
             }
             foreach (Transform t in go.transform.children.ToArray())
                 if (t.gameObject.m_Active && now == go.activeInHierarchy) ActivationChanged(t.gameObject, now);
@@ -176,17 +158,16 @@ namespace UnityEngine
             }
             Coroutine c = new Coroutine();
             c.owner = owner;
-            c.routine = routine;
             c.stack.Push(routine);
             routines.Add(c);
             Advance(c);
             return c;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, object which)
+        static void StopCoroutines(MonoBehaviour owner)
         {
             foreach (Coroutine c in routines.ToArray())
-                if (c.owner == owner && (which == null || which == c || which == c.routine)) { c.done = true; routines.Remove(c); }
+                if (c.owner == owner) { c.done = true; routines.Remove(c); }
         }
 
         static void Advance(Coroutine c)
@@ -222,57 +203,9 @@ namespace UnityEngine
                 if (w is WaitForEndOfFrame) ready = endOfFrame;
                 else if (endOfFrame || Time.frameCount <= c.frame) ready = false;
                 else if (w is WaitForSeconds) ready = Time.time >= c.resumeAt - 1e-4f;
-                else if (w is Coroutine) ready = ((Coroutine)w).done;
-                else if (w is WWW) ready = ((WWW)w).isDone;
                 else ready = true;
                 if (ready) Advance(c);
             }
-        }
-
-        // ---- destroy ----
-        internal static void Destroy(Object obj, float delay)
-        {
-            if (obj == null) return;
-            pending.Add(new KeyValuePair<Object, float>(obj, Time.time + delay));
-        }
-
-        internal static void DestroyNow(Object obj)
-        {
-            if (obj == null) return;
-            GameObject g = obj as GameObject;
-            Component comp = obj as Component;
-            if (g != null)
-            {
-                bool was = g.activeInHierarchy;
-                g.m_Active = false;
-                if (was) ActivationChanged(g, false);
-                if (g.transform.parent != null) g.transform.parent.children.Remove(g.transform);
-                Kill(g);
-            }
-            else if (comp != null && !(comp is Transform))
-            {
-                MonoBehaviour b = comp as MonoBehaviour;
-                if (b != null) Live(b, false);
-                if (b != null && b.awoken) Call(b, "OnDestroy", null);
-                comp.destroyed = true;
-                comp.gameObject.comps.Remove(comp);
-                if (b != null) { behaviours.Remove(b); StopCoroutines(b, null); }
-            }
-            else obj.destroyed = true;
-        }
-
-        static void Kill(GameObject g)
-        {
-            foreach (Transform t in g.transform.children.ToArray()) Kill(t.gameObject);
-            foreach (Component c in g.comps.ToArray())
-            {
-                MonoBehaviour b = c as MonoBehaviour;
-                if (b != null && b.awoken) Call(b, "OnDestroy", null);
-                c.destroyed = true;
-                if (b != null) { behaviours.Remove(b); StopCoroutines(b, null); }
-            }
-            g.destroyed = true;
-            objects.Remove(g);
         }
 
         // ---- Instantiate ----

@@ -12,26 +12,20 @@ namespace UnityEngine
 {
     public static class Time
     {
-        static System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
         public static int frameCount { get; internal set; }
-        public static float realtimeSinceStartup { get { return (float)clock.Elapsed.TotalSeconds; } }
     }
 
     public static class Debug
     {
-        public static void Log(object message) { Console.WriteLine(message); }
-        public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
         public static void LogError(object message) { Console.WriteLine("Error: " + message); }
-        public static void LogException(Exception e) { Console.WriteLine("Exception: " + e); }
     }
 
     /// <summary>Every path loads a blank placeholder of the asked type, one per path and type.</summary>
     public static class Resources
     {
         internal static Dictionary<string, Object> cache = new Dictionary<string, Object>();
-        public static Object Load(string path) { return Load(path, typeof(GameObject)); }
         public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
         public static Object Load(string path, Type type)
         {
@@ -53,7 +47,7 @@ namespace UnityEngine
         }
     }
 
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+    public enum RuntimePlatform { WindowsPlayer = 2, Android = 11 }
 
     public static class Application
     {
@@ -105,8 +99,8 @@ namespace UnityEngine
         public void Dispose() { }
     }
 
-    /// <summary>A real HTTP GET in the background; yield it to wait until done.</summary>
-    public class WWW : IDisposable
+    /// <summary>A real HTTP GET in the background; poll isDone to wait until done.</summary>
+    public class WWW
     {
         static readonly HttpClient client = new HttpClient();
         volatile bool done;
@@ -116,7 +110,6 @@ namespace UnityEngine
 
         public WWW(string url)
         {
-            this.url = url;
             Task.Run(async () =>
             {
                 try
@@ -131,7 +124,6 @@ namespace UnityEngine
                 done = true;
             });
         }
-        public string url { get; private set; }
         public bool isDone { get { return done; } }
         public string error { get { return done ? m_Error : null; } }
         public byte[] bytes { get { return done ? m_Bytes : new byte[0]; } }
@@ -144,7 +136,6 @@ namespace UnityEngine
                 return m_Texture;
             }
         }
-        public void Dispose() { }
     }
 
     public class Texture : Object
@@ -172,7 +163,6 @@ namespace UnityEngine
             return true;
         }
         public byte[] EncodeToPNG() { return data != null ? (byte[])data.Clone() : (byte[])BlankPng.Clone(); }
-        public void Apply() { }
     }
 
     public class Material : Object
@@ -183,21 +173,17 @@ namespace UnityEngine
         {
             name = source.name;
             mainTexture = source.mainTexture;
-            color = source.color;
             offsets = new Dictionary<string, Vector2>(source.offsets);
         }
         public Texture mainTexture { get; set; }
-        public Color color { get; set; } = Color.white;
         public void SetTextureOffset(string propertyName, Vector2 offset) { offsets[propertyName] = offset; }
         public Vector2 GetTextureOffset(string propertyName) { Vector2 v; offsets.TryGetValue(propertyName, out v); return v; }
-        public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
     }
 
     public class Renderer : Component
     {
         [SerializeField] Material m_Shared;
         bool instanced;
-        public bool enabled = true;
         /// <summary>This renderer's own copy of the shared material (made on first use).</summary>
         public Material material
         {
@@ -208,21 +194,14 @@ namespace UnityEngine
             }
             set { m_Shared = value; instanced = true; }
         }
-        public Material sharedMaterial { get { return m_Shared; } set { m_Shared = value; instanced = false; } }
     }
-
-    public class MeshRenderer : Renderer { }
 
     public class Collider : Component
     {
         public bool enabled = true;
     }
 
-    public class BoxCollider : Collider
-    {
-        public Vector3 center;
-        public Vector3 size = Vector3.one;
-    }
+    public class BoxCollider : Collider { }
 
     /// <summary>No physics engine: the frame moves the object by velocity * dt; nothing collides.</summary>
     public class Rigidbody : Component
@@ -233,20 +212,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float orthographicSize = 5f;
-        public bool orthographic;
-        public float fieldOfView = 60f;
-        public static Camera main
-        {
-            get
-            {
-                foreach (GameObject g in Engine.objects)
-                {
-                    Camera c = g.activeInHierarchy ? g.GetComponent<Camera>() : null;
-                    if (c != null && c.enabled) return c;
-                }
-                return null;
-            }
-        }
     }
 
     public class AudioClip : Object { }
@@ -254,27 +219,15 @@ namespace UnityEngine
     /// <summary>The audio device's stand-in: playing prints "[sound] clip".</summary>
     public class AudioSource : Behaviour
     {
-        public AudioClip clip;
-        public float volume = 1f;
-        public bool mute;
-        public bool loop;
-        public bool isPlaying { get { return false; } }
-        public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
-        public void PlayOneShot(AudioClip clip, float volumeScale)
+        public void PlayOneShot(AudioClip clip)
         {
-            if (clip != null && !mute) Console.WriteLine("[sound] " + clip.name);
+            if (clip != null) Console.WriteLine("[sound] " + clip.name);
         }
-        public void Play() { PlayOneShot(clip); }
-        public void Stop() { }
     }
 
-    /// <summary>No animation data: Play only records the clip name.</summary>
+    /// <summary>No animation data: Play does nothing.</summary>
     public class Animation : Behaviour
     {
-        public string lastPlayed;
-        public bool isPlaying { get { return false; } }
-        public bool Play() { return true; }
-        public bool Play(string animation) { lastPlayed = animation; return true; }
-        public void Stop() { }
+        public bool Play(string animation) { return true; }
     }
 }
