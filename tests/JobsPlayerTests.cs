@@ -1,7 +1,5 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
-using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -47,25 +45,6 @@ public class JobsPlayerTests
         t.Run(0.5f);
     }
 
-    // The n-th frame the client sent with that cmd/scmd, which must be the last so far (waits up to 2 s); 0: none.
-    static byte[] Sent(Table t, byte cmd, byte scmd, int n)
-    {
-        List<byte[]> got = null;
-        Thread.Sleep(n == 0 ? 150 : 0);
-        for (int i = 0; i < 200; i++)
-        {
-            lock (t.Server)
-            {
-                got = t.Server.Received.Where(f => f[0] == cmd && f[1] == scmd).Select(f => f.Skip(2).ToArray()).ToList();
-            }
-            if (got.Count >= n)
-                break;
-            Thread.Sleep(10);
-        }
-        Assert.Equal(n, got.Count);
-        return n == 0 ? null : got[n - 1];
-    }
-
     static void Click(Table t, int tile)
     {
         t.Scene.Hand(0).First(m => m.PaiVal == tile).gameObject.SendMessage("OnClick");
@@ -84,16 +63,6 @@ public class JobsPlayerTests
             .Where(c => c.gameObject.activeInHierarchy).Select(c => c.name));
     }
 
-    static bool On(Table t, string path)
-    {
-        return t.Scene.Obj(path).activeInHierarchy;
-    }
-
-    static string Text(Table t, string path)
-    {
-        return t.Scene.Obj(path).GetComponent<UILabel>().text;
-    }
-
     static byte[] Discards(Table t, int seat)
     {
         return t.Scene.Row<DachuPai>(seat).Where(m => m.Visible).Select(m => m.PaiVal).ToArray();
@@ -109,14 +78,14 @@ public class JobsPlayerTests
             Deal(t, Loose);
             Click(t, 16);
             t.Run(0.3f);
-            Sent(t, 4, 21, 0);
+            t.Sent(4, 21, 0);
 
             Draw(t, 33);
             Assert.Equal(17, t.Scene.Hand(0).Count);
-            Assert.True(On(t, "UI/Daojishi"));
+            Assert.True(t.On("UI/Daojishi"));
             Click(t, 16);
             t.Run(0.3f);
-            Assert.Equal(new byte[] { 0, 1, 16, 0 }, Sent(t, 4, 21, 1));
+            Assert.Equal(new byte[] { 0, 1, 16, 0 }, t.Sent(4, 21, 1).Last());
             Assert.DoesNotContain(t.Scene.Hand(0), m => m.PaiVal == 16);
             Assert.Equal(16, t.Scene.Hand(0).Count);
             Assert.Equal(new byte[] { 16 }, Discards(t, 0));
@@ -131,22 +100,22 @@ public class JobsPlayerTests
             Deal(t, Loose);
             Draw(t, 33);
             t.Run(6f);
-            Assert.True(On(t, "UI/Daojishi"));
-            Sent(t, 4, 21, 0);
+            Assert.True(t.On("UI/Daojishi"));
+            t.Sent(4, 21, 0);
             t.Run(2.5f);
-            Assert.Equal(new byte[] { 0, 1, 33, 0 }, Sent(t, 4, 21, 1));
+            Assert.Equal(new byte[] { 0, 1, 33, 0 }, t.Sent(4, 21, 1).Last());
             Assert.Equal(new byte[] { 33 }, Discards(t, 0));
             Assert.DoesNotContain(t.Scene.Hand(0), m => m.PaiVal == 33);
-            Assert.False(On(t, "UI/MainOper"));
+            Assert.False(t.On("UI/MainOper"));
 
             // The second countdown that runs out turns on auto play: the menu shows and turns last a second.
             Draw(t, 35);
             t.Run(8.5f);
-            Assert.Equal(new byte[] { 0, 1, 35, 0 }, Sent(t, 4, 21, 2));
-            Assert.True(On(t, "UI/MainOper/Btn3"));
+            Assert.Equal(new byte[] { 0, 1, 35, 0 }, t.Sent(4, 21, 2).Last());
+            Assert.True(t.On("UI/MainOper/Btn3"));
             Draw(t, 37);
             t.Run(1f);
-            Assert.Equal(new byte[] { 0, 1, 37, 0 }, Sent(t, 4, 21, 3));
+            Assert.Equal(new byte[] { 0, 1, 37, 0 }, t.Sent(4, 21, 3).Last());
         }
     }
 
@@ -162,38 +131,38 @@ public class JobsPlayerTests
             Play(t, 3, 11);
             Assert.Equal("btnChi,btnGuo", Btns(t));
             Assert.Equal(new Vector3(-94, 0, 0), t.Scene.Obj("UI/Oper/Btns/btnChi").transform.localPosition);
-            Assert.True(On(t, "UI/Daojishi"));
+            Assert.True(t.On("UI/Daojishi"));
             oper.sm_chi_click();
             Assert.Equal("btnGuo", Btns(t));
             Majiang[] sel = t.Scene.Obj("UI/Oper/Select").GetComponentsInChildren<Majiang>();
             Assert.Equal(new byte[] { 10, 11, 12, 11, 12, 13 }, sel.Select(m => m.PaiVal));
             sel[4].gameObject.SendMessage("OnClick");
-            Assert.Equal(new byte[] { 0, (byte)PaiOper.OPER_CHI_L, 11, 0 }, Sent(t, 4, 21, 1));
-            Assert.False(On(t, "UI/Oper/Select"));
+            Assert.Equal(new byte[] { 0, (byte)PaiOper.OPER_CHI_L, 11, 0 }, t.Sent(4, 21, 1).Last());
+            Assert.False(t.On("UI/Oper/Select"));
             Assert.Equal("", Btns(t));
 
             // Seat 1 plays 13: peng or pass; I pass. The next 13 is not offered again: passed by itself.
             Play(t, 1, 13);
             Assert.Equal("btnPeng,btnGuo", Btns(t));
             oper.sm_guo_click();
-            Assert.Equal(new byte[] { 0, (byte)PaiOper.OPER_GUO, 0, 0 }, Sent(t, 4, 21, 2));
+            Assert.Equal(new byte[] { 0, (byte)PaiOper.OPER_GUO, 0, 0 }, t.Sent(4, 21, 2).Last());
             Assert.Equal("", Btns(t));
-            Assert.False(On(t, "UI/Daojishi"));
+            Assert.False(t.On("UI/Daojishi"));
             Play(t, 2, 13);
             Assert.Equal("", Btns(t));
-            Assert.Equal(new byte[] { 0, (byte)PaiOper.OPER_GUO, 0, 0 }, Sent(t, 4, 21, 3));
+            Assert.Equal(new byte[] { 0, (byte)PaiOper.OPER_GUO, 0, 0 }, t.Sent(4, 21, 3).Last());
 
             // Seat 2 plays 21: peng or gang; peng sends PENG 21.
             Play(t, 2, 21);
             Assert.Equal("btnPeng,btnGang,btnGuo", Btns(t));
             oper.sm_peng_click();
-            Assert.Equal(new byte[] { 0, (byte)PaiOper.OPER_PENG, 21, 0 }, Sent(t, 4, 21, 4));
+            Assert.Equal(new byte[] { 0, (byte)PaiOper.OPER_PENG, 21, 0 }, t.Sent(4, 21, 4).Last());
             Assert.Equal("", Btns(t));
 
             // Seat 3 plays 21 too: gang sends MGANG 21 with the discarder's site in the high nibble.
             Play(t, 3, 21);
             oper.sm_gang_click();
-            Assert.Equal(new byte[] { 0, (byte)PaiOper.OPER_MGANG, 21, 0x32 }, Sent(t, 4, 21, 5));
+            Assert.Equal(new byte[] { 0, (byte)PaiOper.OPER_MGANG, 21, 0x32 }, t.Sent(4, 21, 5).Last());
         }
         using (Table t = new Table())
         {
@@ -208,20 +177,20 @@ public class JobsPlayerTests
             Assert.DoesNotContain("btnGang", Btns(t));
             Assert.Contains("btnGuo", Btns(t));
             sel[1].gameObject.SendMessage("OnClick");
-            Assert.Equal(new byte[] { 0, (byte)PaiOper.OPER_AGANG, 35, 66 }, Sent(t, 4, 21, 1));
+            Assert.Equal(new byte[] { 0, (byte)PaiOper.OPER_AGANG, 35, 66 }, t.Sent(4, 21, 1).Last());
 
             // The gang is mine; the replacement 23 wins: the client asks (4_22), the server allows, hu sends.
             t.Send("4 21 b:0 b:8 b:35 b:66");
             t.Run(0.2f);
             t.Send("4 20 b:0 i:8 b:23 i:60 b:0");
             t.Run(0.5f);
-            Assert.Equal(new byte[] { 0, 0 }, Sent(t, 4, 22, 1));
+            Assert.Equal(new byte[] { 0, 0 }, t.Sent(4, 22, 1).Last());
             Assert.DoesNotContain("btnHu", Btns(t));
             t.Send("4 22 b:0 b:0 l:0 l:0 l:0");
             t.Run(0.1f);
             Assert.Contains("btnHu", Btns(t));
             oper.sm_hu_click();
-            Assert.Equal(new byte[] { 0, (byte)PaiOper.OPER_HU, 23, 4 }, Sent(t, 4, 21, 2));
+            Assert.Equal(new byte[] { 0, (byte)PaiOper.OPER_HU, 23, 4 }, t.Sent(4, 21, 2).Last());
             Assert.Equal("", Btns(t));
         }
     }
@@ -235,7 +204,7 @@ public class JobsPlayerTests
             Draw(t, 40);
             Assert.Equal("btnCTing", Btns(t));
             Hover(t, 40, true);
-            Assert.False(On(t, "UI/Oper/Ting"));
+            Assert.False(t.On("UI/Oper/Ting"));
             Hover(t, 40, false);
 
             // The click dims the tiles whose discard leaves me not waiting.
@@ -246,15 +215,15 @@ public class JobsPlayerTests
 
             // Playing 40 waits on 32, 34 or 37, with the counts of those not in sight.
             Hover(t, 40, true);
-            Assert.True(On(t, "UI/Oper/Ting"));
-            string[] tiles = Enumerable.Range(0, 9).Where(i => On(t, "UI/Oper/Ting/t" + i))
-                .Select(i => t.Scene.Obj("UI/Oper/Ting/t" + i).GetComponent<Majiang>().PaiVal + " " + Text(t, "UI/Oper/Ting/num" + i)).ToArray();
+            Assert.True(t.On("UI/Oper/Ting"));
+            string[] tiles = Enumerable.Range(0, 9).Where(i => t.On("UI/Oper/Ting/t" + i))
+                .Select(i => t.Scene.Obj("UI/Oper/Ting/t" + i).GetComponent<Majiang>().PaiVal + " " + t.Text("UI/Oper/Ting/num" + i)).ToArray();
             Assert.Equal(new[] { "32 2", "34 4", "37 1" }, tiles);
             Assert.False(t.Scene.Obj("UI/Oper/Ting/num3").GetComponent<UILabel>().enabled);
             Hover(t, 40, false);
-            Assert.False(On(t, "UI/Oper/Ting"));
+            Assert.False(t.On("UI/Oper/Ting"));
             Hover(t, 21, true);
-            Assert.False(On(t, "UI/Oper/Ting"));
+            Assert.False(t.On("UI/Oper/Ting"));
 
             // After playing 40 the button stays and shows the waits; a passed hu is not offered again.
             Click(t, 40);
@@ -262,14 +231,14 @@ public class JobsPlayerTests
             t.Run(0.3f);
             Assert.Equal("btnCTing", Btns(t));
             t.Get<uiGameOper>().sm_Ting_MouseIn();
-            Assert.Equal(3, Enumerable.Range(0, 9).Count(i => On(t, "UI/Oper/Ting/t" + i)));
+            Assert.Equal(3, Enumerable.Range(0, 9).Count(i => t.On("UI/Oper/Ting/t" + i)));
             Play(t, 1, 34);
             t.Send("4 22 b:0 b:0 l:0 l:0 l:0");
             t.Run(0.1f);
             Assert.Contains("btnHu", Btns(t));
             t.Get<uiGameOper>().sm_guo_click();
             Play(t, 2, 32);
-            Sent(t, 4, 22, 2);
+            t.Sent(4, 22, 2);
             t.Send("4 22 b:0 b:0 l:0 l:0 l:0");
             t.Run(0.1f);
             Assert.DoesNotContain("btnHu", Btns(t));
@@ -287,15 +256,15 @@ public class JobsPlayerTests
             t.Run(5f);
             t.Send("4 14 b:0 b:0 b:27 b:0");
             Assert.Equal("btnQiangJin,btnBuQiang", Btns(t));
-            Assert.True(On(t, "UI/Daojishi"));
+            Assert.True(t.On("UI/Daojishi"));
             t.Get<uiGameOper>().sm_buqiang_click();
-            Assert.Equal(new byte[] { 0, 0, 0 }, Sent(t, 4, 14, 1));
+            Assert.Equal(new byte[] { 0, 0, 0 }, t.Sent(4, 14, 1).Last());
             Assert.Equal("", Btns(t));
-            Assert.False(On(t, "UI/Daojishi"));
+            Assert.False(t.On("UI/Daojishi"));
 
             t.Send("4 14 b:0 b:0 b:27 b:0");
             t.Get<uiGameOper>().sm_qiangjin_click();
-            Assert.Equal(new byte[] { 3, 0, 0 }, Sent(t, 4, 14, 2));
+            Assert.Equal(new byte[] { 3, 0, 0 }, t.Sent(4, 14, 2).Last());
         }
         using (Table t = new Table())
         {
@@ -304,7 +273,7 @@ public class JobsPlayerTests
             t.Send("4 14 b:0 b:0 b:27 b:0");
             t.Run(0.1f);
             Assert.Equal("", Btns(t));
-            Assert.Equal(new byte[] { 0, 0, 27 }, Sent(t, 4, 14, 1));
+            Assert.Equal(new byte[] { 0, 0, 27 }, t.Sent(4, 14, 1).Last());
         }
     }
 
@@ -318,16 +287,16 @@ public class JobsPlayerTests
             UIFrmTips tips = UIManage.Self.GetFrm<UIFrmTips>();
             Assert.True(tips.gameObject.activeSelf);
             Assert.Contains("8888", tips.transform.FindChild("txt").GetComponent<UILabel>().text);
-            Assert.True(On(t, "UI/MainOper"));
+            Assert.True(t.On("UI/MainOper"));
 
             // Failed or other replies change nothing.
             t.Send("2 11 i:0 i:2 i:-1 i:0 s:");
             t.Send("2 11 i:1 i:1 i:-1 i:0 s:");
-            Assert.True(On(t, "UI/MainOper") && tips.gameObject.activeSelf);
+            Assert.True(t.On("UI/MainOper") && tips.gameObject.activeSelf);
             Assert.Equal("", Application.loadedLevelName);
 
             t.Send("2 11 i:1 i:2 i:3 i:0 s:");
-            Assert.False(On(t, "UI/MainOper") || tips.gameObject.activeSelf);
+            Assert.False(t.On("UI/MainOper") || tips.gameObject.activeSelf);
             Assert.Equal(3, Room.currRoomInfo.roomIndex);
             Assert.Equal("", Application.loadedLevelName);
             t.Send("2 11 i:1 i:2 i:-1 i:0 s:");
@@ -344,21 +313,21 @@ public class JobsPlayerTests
             t.Scene.Obj("UI/Eff/User0/Rec").transform.position = new Vector3(5, -3, 0);
             // 1002 throws a shoe (6) at me, 300 charm.
             t.Send("2 75 i:6 i:1 i:0 i:1002 i:1001 i:3 i:300 i:0 s:");
-            Assert.True(On(t, "UI/Eff/User1/Obj4"));
+            Assert.True(t.On("UI/Eff/User1/Obj4"));
             Assert.Equal(new Vector3(5, -3, 0), t.Scene.Obj("UI/Eff/User1/Obj5").transform.position);
             t.Run(0.8f);
-            Assert.False(On(t, "UI/Eff/User1/Obj4"));
-            Assert.True(On(t, "UI/Eff/User1/Obj5"));
-            Assert.True(On(t, "UI/Eff/User0/Fen"));
-            Assert.Equal("+300", Text(t, "UI/Eff/User0/Fen"));
+            Assert.False(t.On("UI/Eff/User1/Obj4"));
+            Assert.True(t.On("UI/Eff/User1/Obj5"));
+            Assert.True(t.On("UI/Eff/User0/Fen"));
+            Assert.Equal("+300", t.Text("UI/Eff/User0/Fen"));
             t.Run(2f);
-            Assert.False(On(t, "UI/Eff/User1/Obj5"));
+            Assert.False(t.On("UI/Eff/User1/Obj5"));
 
             // A mute card (4) on me: the candle, no score.
             t.Send("2 75 i:4 i:1 i:0 i:1003 i:1001 i:3 i:0 i:0 s:");
-            Assert.True(On(t, "UI/Eff/User2/Obj0"));
+            Assert.True(t.On("UI/Eff/User2/Obj0"));
             t.Run(0.8f);
-            Assert.True(On(t, "UI/Eff/User2/Obj2"));
+            Assert.True(t.On("UI/Eff/User2/Obj2"));
 
             t.Send("2 75 i:3 i:2 i:0 i:1004 i:0 i:0 i:0 i:0 s:");
             Assert.Equal(new[] { 1, 1, 1, 2 }, GameRun.Self.currDeskData.JiaBeiVal);
@@ -372,15 +341,15 @@ public class JobsPlayerTests
         {
             Seat(t);
             t.Scene.Obj("UI/Info/User1").GetComponent<uiUserItem>().sm_userClick();
-            Assert.True(On(t, "UI/UserFrm"));
-            Assert.Equal("30001", Text(t, "UI/UserFrm/Coin"));
-            Assert.Equal(new byte[] { 1, 0, 0, 0, 0xEA, 3, 0, 0, 1 }, Sent(t, 3, 7, 1));
+            Assert.True(t.On("UI/UserFrm"));
+            Assert.Equal("30001", t.Text("UI/UserFrm/Coin"));
+            Assert.Equal(new byte[] { 1, 0, 0, 0, 0xEA, 3, 0, 0, 1 }, t.Sent(3, 7, 1).Last());
 
             t.Send("3 7 i:1 " + Rec(1002, "阿明", 1, 90000, "b:2 i:5 i:9 i:6 i:2").Replace("l:120", "l:555").Replace("s:签名", "s:新签名"));
-            Assert.Equal("90000", Text(t, "UI/UserFrm/Coin"));
-            Assert.Equal("555", Text(t, "UI/UserFrm/Charm"));
-            Assert.Equal("新签名", Text(t, "UI/UserFrm/Sign"));
-            Assert.Equal(new[] { "0", "9", "2" }, new[] { 0, 1, 2 }.Select(i => Text(t, "UI/UserFrm/Gifts/g" + i + "/Num")));
+            Assert.Equal("90000", t.Text("UI/UserFrm/Coin"));
+            Assert.Equal("555", t.Text("UI/UserFrm/Charm"));
+            Assert.Equal("新签名", t.Text("UI/UserFrm/Sign"));
+            Assert.Equal(new[] { "0", "9", "2" }, new[] { 0, 1, 2 }.Select(i => t.Text("UI/UserFrm/Gifts/g" + i + "/Num")));
             Assert.True(t.Scene.Obj("UI/UserFrm/Gifts/g1").GetComponent<UITexture>().enabled);
         }
     }
@@ -393,29 +362,29 @@ public class JobsPlayerTests
             // Match desk: records update the seats' labels; all-over shows the start menu, hide-all hides it.
             Seat(t);
             t.Send("3 3 b:2 " + Rec(1002, "阿明", 1, 52000));
-            Assert.Equal("阿明", Text(t, "UI/Info/User1/Nick"));
-            Assert.Equal("5.2" + ConstString.Constring.coinScale[4], Text(t, "UI/Info/User1/Coin"));
+            Assert.Equal("阿明", t.Text("UI/Info/User1/Nick"));
+            Assert.Equal("5.2" + ConstString.Constring.coinScale[4], t.Text("UI/Info/User1/Coin"));
             t.Send("3 4 b:4 s: i:0");
-            Assert.True(On(t, "UI/MainOper/Btn0"));
+            Assert.True(t.On("UI/MainOper/Btn0"));
             t.Send("3 4 b:5 s: i:0");
-            Assert.False(On(t, "UI/MainOper"));
+            Assert.False(t.On("UI/MainOper"));
 
             // Settlement over with state 8 readies by itself; one game over readies again.
             t.Send("3 4 b:4 s: i:0");
             t.Send("3 4 b:1 s: i:8");
-            Assert.Equal(new byte[] { 20 }, Sent(t, 4, 1, 1));
-            Assert.False(On(t, "UI/MainOper"));
+            Assert.Equal(new byte[] { 20 }, t.Sent(4, 1, 1).Last());
+            Assert.False(t.On("UI/MainOper"));
             t.Send("3 4 b:2 s: i:0");
-            Assert.Equal(new byte[] { 20 }, Sent(t, 4, 1, 2));
+            Assert.Equal(new byte[] { 20 }, t.Sent(4, 1, 2).Last());
 
             // Private desk: a player joins a seat and leaves it.
             t.Send("3 2 b:1 i:1001 s:8888");
             t.Send("3 3 b:1 " + Rec(1005, "新人", 2, 800));
-            Assert.True(On(t, "UI/Info/User2"));
-            Assert.Equal("新人", Text(t, "UI/Info/User2/Nick"));
-            Assert.Equal("800", Text(t, "UI/Info/User2/Coin"));
+            Assert.True(t.On("UI/Info/User2"));
+            Assert.Equal("新人", t.Text("UI/Info/User2/Nick"));
+            Assert.Equal("800", t.Text("UI/Info/User2/Coin"));
             t.Send("3 3 b:0 " + Rec(1005, "新人", 2, 800));
-            Assert.False(On(t, "UI/Info/User2"));
+            Assert.False(t.On("UI/Info/User2"));
         }
     }
 }

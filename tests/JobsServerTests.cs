@@ -22,14 +22,6 @@ public class JobsServerTests
     // After my flower 46 is replaced by 28: runs 10-18 and 21-26 and a lone 28, so 28 or the jin wins.
     static readonly byte[] Waiting = { 21, 22, 23, 24, 25, 26, 28, 10, 11, 12, 13, 14, 15, 16, 17, 18 };
 
-    static void Send(Table t, params string[] frames)
-    {
-        foreach (string f in frames)
-        {
-            t.Send(f);
-        }
-    }
-
     static int Count(Table t, byte cmd, byte scmd)
     {
         lock (t.Server)
@@ -51,17 +43,6 @@ public class JobsServerTests
         return sent[n - 1];
     }
 
-    static GameObject Obj(Table t, string path)
-    {
-        return t.Scene.Obj(path);
-    }
-
-    static string Text(Table t, string path)
-    {
-        UILabel l = Obj(t, path).GetComponent<UILabel>();
-        return Obj(t, path).activeInHierarchy ? l.text : null;
-    }
-
     static byte[] Vals(List<Majiang> row)
     {
         return row.Where(m => m.Visible).Select(m => m.PaiVal).ToArray();
@@ -70,9 +51,9 @@ public class JobsServerTests
     // Seated; the start menu shows (all games over) and I press start (马上开始).
     static byte[] Ready(Table t)
     {
-        Send(t, Seating);
+        t.Send(Seating);
         t.Send("3 4 b:4 s: i:0");
-        Assert.Equal("马上开始", Text(t, "UI/MainOper/Btn0/Txt"));
+        Assert.Equal("马上开始", t.Shown("UI/MainOper/Btn0/Txt"));
         t.Get<uiMainOper>().sm_Begin_Click();
         return Answer(t, 4, 1);
     }
@@ -81,7 +62,7 @@ public class JobsServerTests
     static void Deal(Table t, string stake = "i:2 i:50")
     {
         Ready(t);
-        Send(t, "4 1 b:0 b:20", "4 1 b:1 b:20", "4 1 b:2 b:20", "4 1 b:3 b:20");
+        t.Send("4 1 b:0 b:20", "4 1 b:1 b:20", "4 1 b:2 b:20", "4 1 b:3 b:20");
         t.Send("4 12 " + stake + " i:0 i:0");
         t.Send("4 10 b:0 b:1 bytes:3,4,0,0 b:1 b:0 b:16 bytes:46,10,11,12,13,14,15,16,17,18,21,22,23,24,25,26");
         Answer(t, 4, 10);
@@ -110,9 +91,9 @@ public class JobsServerTests
     static void OthersPlay(Table t)
     {
         FirstDiscard(t);
-        Send(t, "4 20 b:2 i:0 b:38 i:79 b:0", "4 21 b:2 b:8 b:0 b:66", "4 20 b:2 i:6 b:29 i:78 b:2", "4 21 b:2 b:1 b:32 b:0");
+        t.Send("4 20 b:2 i:0 b:38 i:79 b:0", "4 21 b:2 b:8 b:0 b:66", "4 20 b:2 i:6 b:29 i:78 b:2", "4 21 b:2 b:1 b:32 b:0");
         Answer(t, 4, 21, 2);
-        Send(t, "4 21 b:3 b:5 b:32 b:0", "4 21 b:3 b:1 b:39 b:0");
+        t.Send("4 21 b:3 b:5 b:32 b:0", "4 21 b:3 b:1 b:39 b:0");
         Answer(t, 4, 21, 3);
         t.Run(0.5f);
     }
@@ -132,11 +113,6 @@ public class JobsServerTests
     const string Win48 = "4 48 b:0 i:50 i:2 i:0 b:0 b:0 b:0 l:32768 l:0 l:0 i:4 b:3 b:1 b:2 b:3";
     const string Win50 = "4 50 b:1 b:1 i:0 i:2 i:0 b:0 b:0 b:0 b:0 l:1 l:0 l:0 b:0 b:1 b:2 b:0 b:4 i:0 l:900 l:0 i:0 l:-300 l:0 i:0 l:-300 l:0 i:0 l:-300 l:0";
 
-    static bool Active(Table t, string path)
-    {
-        return Obj(t, path).activeInHierarchy;
-    }
-
     static string[] Sprites(List<Majiang> row)
     {
         return row.Where(m => m.Visible).Select(m => m.GetComponent<UISprite>().spriteName).ToArray();
@@ -145,7 +121,7 @@ public class JobsServerTests
     // The tiles-left counter's two digits (units, tens) as texture offsets.
     static float[] Left(Table t)
     {
-        return new[] { 0, 1 }.Select(i => Obj(t, "Table/DeskSeat/Left" + i).GetComponent<Renderer>().material.GetTextureOffset("_MainTex").x).ToArray();
+        return new[] { 0, 1 }.Select(i => t.Obj("Table/DeskSeat/Left" + i).GetComponent<Renderer>().material.GetTextureOffset("_MainTex").x).ToArray();
     }
 
     [Fact]
@@ -154,8 +130,8 @@ public class JobsServerTests
         using (Table t = new Table())
         {
             Assert.Equal(new byte[] { 20 }, Ready(t));
-            Assert.Equal("我", Text(t, "UI/Begin/User0/Nick"));
-            Send(t, "4 1 b:0 b:20", "4 1 b:1 b:20", "4 1 b:2 b:10", "4 1 b:3 b:20");
+            Assert.Equal("我", t.Shown("UI/Begin/User0/Nick"));
+            t.Send("4 1 b:0 b:20", "4 1 b:1 b:20", "4 1 b:2 b:10", "4 1 b:3 b:20");
             Assert.Equal(new byte[] { 20, 20, 10, 20 }, Desk.Players.Select(p => p.State).ToArray());
             // ready now: the start button sends no second 4_1
             t.Get<uiMainOper>().sm_Begin_Click();
@@ -176,12 +152,12 @@ public class JobsServerTests
             Assert.Equal("h21", Sprites(t.Scene.Hand(0))[0]);
             Assert.Equal(new[] { 16, 17, 16, 16 }, Enumerable.Range(0, 4).Select(s => t.Scene.Hand(s).Count).ToArray());
             Assert.Equal(63, t.Scene.Row<DeskPai>(0).Count(m => m.Visible));
-            Assert.True(Obj(t, "Table/DeskSeat/Mark1/Zhuang").activeSelf);
-            Assert.False(Obj(t, "Table/DeskSeat/Mark1/Zi").activeSelf);
+            Assert.True(t.Obj("Table/DeskSeat/Mark1/Zhuang").activeSelf);
+            Assert.False(t.Obj("Table/DeskSeat/Mark1/Zi").activeSelf);
             // the players' panel gave way to the seats' cards
-            Assert.False(Active(t, "UI/Begin"));
-            Assert.Equal("阿明", Text(t, "UI/Info/User1/Nick"));
-            Assert.Equal("1 倍", Text(t, "UI/Info/Jiabei1"));
+            Assert.False(t.On("UI/Begin"));
+            Assert.Equal("阿明", t.Shown("UI/Info/User1/Nick"));
+            Assert.Equal("1 倍", t.Shown("UI/Info/Jiabei1"));
         }
     }
 
@@ -194,9 +170,9 @@ public class JobsServerTests
             t.Send("4 11 b:0 b:1 b:27 b:1 b:47");
             Assert.Equal(new byte[] { 0 }, Answer(t, 4, 11));
             Assert.Equal(new byte[] { 47 }, Vals(t.Scene.Row<BuhuaPai>(1)));
-            Assert.Equal("1花", Text(t, "UI/Info/Hua1"));
-            Majiang jin = Obj(t, "UI/Laizi/Jin").GetComponent<Majiang>();
-            Assert.True(Active(t, "UI/Laizi/Jin"));
+            Assert.Equal("1花", t.Shown("UI/Info/Hua1"));
+            Majiang jin = t.Obj("UI/Laizi/Jin").GetComponent<Majiang>();
+            Assert.True(t.On("UI/Laizi/Jin"));
             Assert.Equal("d27_jin", jin.GetComponent<UISprite>().spriteName);
             Assert.Empty(Vals(t.Scene.Row<BuhuaPai>(0)));
         }
@@ -208,7 +184,7 @@ public class JobsServerTests
         using (Table t = new Table())
         {
             Deal(t, "i:3 i:20");
-            Assert.Equal("60", Text(t, "UI/Func/Dijin"));
+            Assert.Equal("60", t.Shown("UI/Func/Dijin"));
         }
     }
 
@@ -221,12 +197,12 @@ public class JobsServerTests
             Assert.Equal(new byte[] { 0 }, t.Sent(4, 13)[0]);
             Assert.Equal(Waiting, Vals(t.Scene.Hand(0)));
             Assert.Equal(new byte[] { 46 }, Vals(t.Scene.Row<BuhuaPai>(0)));
-            Assert.Equal("1花", Text(t, "UI/Info/Hua0"));
+            Assert.Equal("1花", t.Shown("UI/Info/Hua0"));
             // another seat's flower: the row and count change, the hand keeps its size
             t.Send("4 13 b:2 b:2 b:1 b:49 b:1 b:15");
             Assert.Equal(new byte[] { 0 }, Answer(t, 4, 13, 2));
             Assert.Equal(new byte[] { 49 }, Vals(t.Scene.Row<BuhuaPai>(2)));
-            Assert.Equal("1花", Text(t, "UI/Info/Hua2"));
+            Assert.Equal("1花", t.Shown("UI/Info/Hua2"));
             Assert.Equal(16, t.Scene.Hand(2).Count);
         }
     }
@@ -270,7 +246,7 @@ public class JobsServerTests
             Start(t);
             t.Send("4 20 b:1 i:0 b:0 i:80 b:1");
             Assert.Equal(new[] { 0.785f, 0.585f }, Left(t));   // 79
-            TweenColor mark1 = Obj(t, "Table/DeskSeat/Mark1").GetComponent<TweenColor>();
+            TweenColor mark1 = t.Obj("Table/DeskSeat/Mark1").GetComponent<TweenColor>();
             Assert.True(mark1.enabled && mark1.style == UITweener.Style.PingPong);
             t.Send("4 21 b:1 b:1 b:40 b:0");
             Answer(t, 4, 21);
@@ -287,7 +263,7 @@ public class JobsServerTests
             Assert.Equal(Waiting.Concat(new byte[] { 39 }), Vals(t.Scene.Hand(0)));
             Assert.Equal("h39", Sprites(t.Scene.Hand(0))[16]);
             Assert.Equal(new[] { 0.585f, 0.585f }, Left(t));   // 77
-            Assert.True(Active(t, "UI/Daojishi"));
+            Assert.True(t.On("UI/Daojishi"));
         }
     }
 
@@ -300,7 +276,7 @@ public class JobsServerTests
             Assert.Equal(new byte[] { 40 }, Vals(t.Scene.Row<DachuPai>(1)));
             // seat 2's hidden kong: four tiles face down, two flowers' worth, hand down to 13
             Assert.Equal(new[] { "back", "back", "back", "back" }, Sprites(t.Scene.Row<CpgPai>(2)));
-            Assert.Equal("2花", Text(t, "UI/Info/Hua2"));
+            Assert.Equal("2花", t.Shown("UI/Info/Hua2"));
             Assert.Equal(13, t.Scene.Hand(2).Count);
             // seat 3's pung takes seat 2's 32 off the discards
             Assert.Equal(new byte[] { 32, 32, 32 }, Vals(t.Scene.Row<CpgPai>(3)));
@@ -321,8 +297,8 @@ public class JobsServerTests
             Assert.Equal(new byte[] { 0, 0 }, Answer(t, 4, 22));
             t.Send("4 22 b:0 b:1 l:0 l:0 l:0");
             t.Run(0.2f);
-            Assert.False(Active(t, "UI/Oper/Btns/btnHu"));
-            Assert.True(Active(t, "UI/Daojishi"));
+            Assert.False(t.On("UI/Oper/Btns/btnHu"));
+            Assert.True(t.On("UI/Daojishi"));
             // the countdown plays the drawn 28
             Assert.Equal(new byte[] { 0, 1, 28, 0 }, Answer(t, 4, 21, 2));
         }
@@ -336,12 +312,12 @@ public class JobsServerTests
             Win(t);
             t.Send(Win48);
             t.Run(1f);
-            Assert.False(Active(t, "UI/Suanfen/HuPai"));
+            Assert.False(t.On("UI/Suanfen/HuPai"));
             t.Run(3f);
-            Assert.Equal("50", Text(t, "UI/Suanfen/HuPai/Dijin"));
-            Assert.Equal("自摸", Text(t, "UI/Suanfen/HuPai/HuType"));
-            Assert.Equal("+1200", Text(t, "UI/Suanfen/HuPai/Defen"));   // 50 x2 x4 from each of 3
-            Assert.Equal("", Text(t, "UI/Suanfen/HuPai/Name0"));
+            Assert.Equal("50", t.Shown("UI/Suanfen/HuPai/Dijin"));
+            Assert.Equal("自摸", t.Shown("UI/Suanfen/HuPai/HuType"));
+            Assert.Equal("+1200", t.Shown("UI/Suanfen/HuPai/Defen"));   // 50 x2 x4 from each of 3
+            Assert.Equal("", t.Shown("UI/Suanfen/HuPai/Name0"));
         }
     }
 
@@ -369,23 +345,23 @@ public class JobsServerTests
         using (Table t = new Table())
         {
             Win(t);
-            Send(t, Win48, Win50);
+            t.Send(Win48, Win50);
             t.Run(6f);
-            Assert.Equal("100", Text(t, "UI/Suanfen/Fen/Dijin"));
-            Assert.Equal("平胡", Text(t, "UI/Suanfen/Fen/HuName"));
-            Assert.Equal("老陈", Text(t, "UI/Suanfen/Fen/Item3/Nick"));
-            Majiang[] hands = Enumerable.Range(0, 17).Select(i => Obj(t, "UI/Suanfen/Fen/Hands/" + i).GetComponent<Majiang>()).ToArray();
+            Assert.Equal("100", t.Shown("UI/Suanfen/Fen/Dijin"));
+            Assert.Equal("平胡", t.Shown("UI/Suanfen/Fen/HuName"));
+            Assert.Equal("老陈", t.Shown("UI/Suanfen/Fen/Item3/Nick"));
+            Majiang[] hands = Enumerable.Range(0, 17).Select(i => t.Obj("UI/Suanfen/Fen/Hands/" + i).GetComponent<Majiang>()).ToArray();
             Assert.Equal(new byte[] { 28 }.Concat(Waiting), hands.Where(m => m.Visible).Select(m => m.PaiVal));
-            Assert.Equal(new[] { true, false }, new[] { 0, 1 }.Select(i => Active(t, "UI/Suanfen/Fen/Hua/" + i)));
-            Assert.Equal(46, Obj(t, "UI/Suanfen/Fen/Hua/0").GetComponent<Majiang>().PaiVal);
+            Assert.Equal(new[] { true, false }, new[] { 0, 1 }.Select(i => t.On("UI/Suanfen/Fen/Hua/" + i)));
+            Assert.Equal(46, t.Obj("UI/Suanfen/Fen/Hua/0").GetComponent<Majiang>().PaiVal);
             t.Run(3.5f);
-            string[] lines = Enumerable.Range(0, 3).SelectMany(i => new[] { "txt00", "txt01" }.Select(c => Text(t, "UI/Suanfen/Fen/Item0/Line" + i + "/" + c))).ToArray();
+            string[] lines = Enumerable.Range(0, 3).SelectMany(i => new[] { "txt00", "txt01" }.Select(c => t.Shown("UI/Suanfen/Fen/Item0/Line" + i + "/" + c))).ToArray();
             Assert.Equal(new[] { "总花分", "1花", "平胡自摸", "×2", "花分结算", "+1500" }, lines);
-            Assert.Equal("-500", Text(t, "UI/Suanfen/Fen/Item1/Line2/txt01"));
-            Assert.Equal(new[] { "+900", "-300" }, new[] { 0, 1 }.Select(i => Text(t, "UI/Suanfen/Fen/Item" + i + "/Defen")));
+            Assert.Equal("-500", t.Shown("UI/Suanfen/Fen/Item1/Line2/txt01"));
+            Assert.Equal(new[] { "+900", "-300" }, new[] { 0, 1 }.Select(i => t.Shown("UI/Suanfen/Fen/Item" + i + "/Defen")));
             // no round-over flag: the start menu comes back when the settlement closes
             t.Run(3f);
-            Assert.True(Active(t, "UI/MainOper/Btn0"));
+            Assert.True(t.On("UI/MainOper/Btn0"));
         }
     }
 
@@ -394,7 +370,7 @@ public class JobsServerTests
     {
         using (Table t = new Table())
         {
-            Send(t, Seating.Select(s => s.Replace(" b:10 ", " b:20 ")).ToArray());
+            t.Send(Seating.Select(s => s.Replace(" b:10 ", " b:20 ")).ToArray());
             t.Send("4 60 b:0 bytes:14,16,16,16 bytes:10,1,12,1,13,1,14,1,16,1,24,1,25,1,26,1,33,2,35,1,36,1,37,1,39,1 bytes:3,4,0,0 b:1 b:27 b:12"
                 + " bytes:11,0,46,0,11,0,47,0,11,0,48,0,11,2,49,0,1,0,32,0,1,1,18,0,1,2,28,0,1,3,40,0,1,0,39,0,5,1,21,0,0,0,21,0,0,0,21,0"
                 + " b:1 b:60 b:0 i:2 i:50 b:0 b:0 b:4 bytes:3,0,1,0");
@@ -404,11 +380,11 @@ public class JobsServerTests
             Assert.Equal(new[] { "32 39", "18", "28", "40" }, Enumerable.Range(0, 4).Select(s => string.Join(" ", Vals(t.Scene.Row<DachuPai>(s)))));
             Assert.Equal(new byte[] { 46, 47, 48 }, Vals(t.Scene.Row<BuhuaPai>(0)));
             Assert.Equal(new byte[] { 49 }, Vals(t.Scene.Row<BuhuaPai>(2)));
-            Assert.Equal(new[] { "3花", "1花" }, new[] { 0, 2 }.Select(i => Text(t, "UI/Info/Hua" + i)));
-            Assert.Equal(27, Obj(t, "UI/Laizi/Jin").GetComponent<Majiang>().PaiVal);
-            Assert.True(Obj(t, "Table/DeskSeat/Mark0/Zhuang").activeSelf);
-            Assert.Equal("阿明", Text(t, "UI/Info/User1/Nick"));
-            Assert.Equal("100", Text(t, "UI/Func/Dijin"));
+            Assert.Equal(new[] { "3花", "1花" }, new[] { 0, 2 }.Select(i => t.Shown("UI/Info/Hua" + i)));
+            Assert.Equal(27, t.Obj("UI/Laizi/Jin").GetComponent<Majiang>().PaiVal);
+            Assert.True(t.Obj("Table/DeskSeat/Mark0/Zhuang").activeSelf);
+            Assert.Equal("阿明", t.Shown("UI/Info/User1/Nick"));
+            Assert.Equal("100", t.Shown("UI/Func/Dijin"));
             // my turn again: the countdown plays for me
             Assert.Equal(new byte[] { 0, 1, 12, 0 }, Answer(t, 4, 21));
         }
@@ -420,13 +396,13 @@ public class JobsServerTests
         using (Table t = new Table())
         {
             Win(t);
-            Send(t, Win48, Win50, "4 100 b:1");
+            t.Send(Win48, Win50, "4 100 b:1");
             Assert.Equal(new byte[] { 1 }, Answer(t, 4, 100));
             t.Run(0.5f);
-            Assert.False(Active(t, "UI/MainOper"));
+            Assert.False(t.On("UI/MainOper"));
             t.Send("4 100 b:2");
-            Assert.True(Active(t, "UI/MainOper/Btn2"));
-            Assert.Equal("换桌", Text(t, "UI/MainOper/Btn1/Txt"));
+            Assert.True(t.On("UI/MainOper/Btn2"));
+            Assert.Equal("换桌", t.Shown("UI/MainOper/Btn1/Txt"));
         }
     }
 
@@ -438,8 +414,8 @@ public class JobsServerTests
             FirstDiscard(t);
             t.Send("4 50 b:2");
             t.Run(4f);
-            Assert.False(Active(t, "UI/Suanfen/Fen") || Active(t, "UI/Suanfen/HuPai"));
-            Assert.True(Active(t, "UI/MainOper/Btn0"));
+            Assert.False(t.On("UI/Suanfen/Fen") || t.On("UI/Suanfen/HuPai"));
+            Assert.True(t.On("UI/MainOper/Btn0"));
         }
     }
 }

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using UnityEngine;
+using Xunit;
 
 // The table scene of the start joined to the server stand-in on loopback, as the program joins them.
 public class Table : IDisposable
@@ -62,21 +63,24 @@ public class Table : IDisposable
         return Scene.Get<T>();
     }
 
-    // Sends one frame ("CMD SCMD FIELD...", the server script's syntax) and runs frames until the client has taken it.
-    public void Send(string frame)
+    // Sends each frame ("CMD SCMD FIELD...", the server script's syntax) and runs frames until the client has taken it.
+    public void Send(params string[] frames)
     {
-        int before = Volatile.Read(ref arrived);
-        Server.Play("send " + frame);
-        for (int i = 0; i < 500 && Volatile.Read(ref arrived) == before; i++)
+        foreach (string frame in frames)
         {
-            Thread.Sleep(2);
+            int before = Volatile.Read(ref arrived);
+            Server.Play("send " + frame);
+            for (int i = 0; i < 500 && Volatile.Read(ref arrived) == before; i++)
+            {
+                Thread.Sleep(2);
+                Engine.Step(0.001f);
+            }
+            if (Volatile.Read(ref arrived) == before)
+            {
+                throw new TimeoutException("client did not take " + frame);
+            }
             Engine.Step(0.001f);
         }
-        if (Volatile.Read(ref arrived) == before)
-        {
-            throw new TimeoutException("client did not take " + frame);
-        }
-        Engine.Step(0.001f);
     }
 
     // Runs frames of the stand-in clock (1/30 s each) for that many seconds.
@@ -104,5 +108,48 @@ public class Table : IDisposable
             Thread.Sleep(10);
         }
         return null;
+    }
+
+    // The bodies of the frames the client sent with that cmd/scmd once there are n (waits up to 2 s; for n = 0, 150 ms),
+    // which must be all of them.
+    public List<byte[]> Sent(byte cmd, byte scmd, int n)
+    {
+        List<byte[]> got = null;
+        Thread.Sleep(n == 0 ? 150 : 0);
+        for (int i = 0; i < 200; i++)
+        {
+            lock (Server)
+            {
+                got = Server.Received.Where(f => f[0] == cmd && f[1] == scmd).Select(f => f.Skip(2).ToArray()).ToList();
+            }
+            if (got.Count >= n)
+            {
+                break;
+            }
+            Thread.Sleep(10);
+        }
+        Assert.Equal(n, got.Count);
+        return got;
+    }
+
+    public GameObject Obj(string path)
+    {
+        return Scene.Obj(path);
+    }
+
+    public bool On(string path)
+    {
+        return Obj(path).activeInHierarchy;
+    }
+
+    public string Text(string path)
+    {
+        return Obj(path).GetComponent<UILabel>().text;
+    }
+
+    // The label's text while it shows, else null.
+    public string Shown(string path)
+    {
+        return On(path) ? Text(path) : null;
     }
 }
