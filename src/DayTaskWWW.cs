@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections;
 using System.Collections.Generic;
 
 /// <summary>
@@ -40,15 +39,6 @@ public class DayTaskWWW
         {
             url += "&" + one.Key.ToString() + "=" + one.Value;
         }
-        UIManage.Self.StartCoroutine(report(url));
-    }
-
-    IEnumerator report(string url)
-    {
-        WWW www = new WWW(url);
-        while (!www.isDone)
-        {
-            yield return null;
-        }
+        new WWW(url);
     }
 }

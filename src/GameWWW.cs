@@ -46,10 +46,7 @@ public static class GameWWW
     static IEnumerator download(string file, string url, object arg, DownloadCallback cb)
     {
         WWW www = new WWW(url);
-        while (!www.isDone)
-        {
-            yield return null;
-        }
+        yield return www;
         if (!string.IsNullOrEmpty(www.error))
         {
             cb((int)TRACKDOWNLOAD.ERROR, null, arg);

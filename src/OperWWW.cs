@@ -49,10 +49,7 @@ public class OperWWW
     IEnumerator request(string url, int oper, string fuid, string sms)
     {
         WWW www = new WWW(url);
-        while (!www.isDone)
-        {
-            yield return null;
-        }
+        yield return www;
         if (string.IsNullOrEmpty(www.error) && event_mychatoper != null)
         {
             event_mychatoper(www.text, oper, fuid, sms);

@@ -203,6 +203,7 @@ namespace UnityEngine
                 if (w is WaitForEndOfFrame) ready = endOfFrame;
                 else if (endOfFrame || Time.frameCount <= c.frame) ready = false;
                 else if (w is WaitForSeconds) ready = Time.time >= c.resumeAt - 1e-4f;
+                else if (w is WWW) ready = ((WWW)w).isDone;
                 else ready = true;
                 if (ready) Advance(c);
             }

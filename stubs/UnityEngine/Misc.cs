@@ -99,7 +99,7 @@ namespace UnityEngine
         public void Dispose() { }
     }
 
-    /// <summary>A real HTTP GET in the background; poll isDone to wait until done.</summary>
+    /// <summary>A real HTTP GET in the background; a coroutine yields it to wait until done.</summary>
     public class WWW
     {
         static readonly HttpClient client = new HttpClient();
