@@ -10,10 +10,12 @@ using UnityEngine;
 /// <summary>
 /// The start: builds the table scene, runs it at about 30 frames a second until the game asks for
 /// another scene or input ends. Typed lines stand in for the mouse:
-///   Type.method [N]  calls that method (no arguments) on the N-th (default first) Type in the scene,
-///                    as a button's wiring would
+///   Type.method [N] [text]  calls that method on the Type numbered N (from 0, default 0; shown
+///                    objects first, in scene order), as a button's wiring would; with a text, the
+///                    method that takes one string gets the rest of the line
 ///   click N / hover N  NGUI's OnClick / OnHover(true) on my N-th hand tile (1 = leftmost)
-///   look             what the screen shows: active labels and each seat's tiles
+///   pick N           NGUI's OnClick on the N-th shown tile of the choice row (1 = leftmost)
+///   look             what the screen shows: active labels, each seat's tiles, the choice and ting rows
 /// </summary>
 public static class Program
 {
@@ -58,8 +60,9 @@ public static class Program
         {
             if (w[0] == "look") Look();
             else if ((w[0] == "click" || w[0] == "hover") && w.Length > 1) Tile(w[0], int.Parse(w[1]));
-            else if (w[0].Contains('.')) Call(w[0], w.Length > 1 ? int.Parse(w[1]) : 0);
-            else Console.WriteLine("? Type.method [N] | click N | hover N | look");
+            else if (w[0] == "pick" && w.Length > 1) Shown("UI/Oper/Select")[int.Parse(w[1]) - 1].gameObject.SendMessage("OnClick");
+            else if (w[0].Contains('.')) Call(line, w);
+            else Console.WriteLine("? Type.method [N] [text] | click N | hover N | pick N | look");
         }
         catch (Exception e)
         {
@@ -67,13 +70,17 @@ public static class Program
         }
     }
 
-    static void Call(string what, int n)
+    static void Call(string line, string[] w)
     {
-        string[] p = what.Split('.');
+        string[] p = w[0].Split('.');
+        int n = 0;
+        int words = w.Length > 1 && int.TryParse(w[1], out n) ? 2 : 1;
+        string[] rest = line.Split(new[] { ' ' }, words + 1, StringSplitOptions.RemoveEmptyEntries);
+        object[] args = rest.Length > words ? new object[] { rest[words] } : null;
         Type type = typeof(GameRun).Assembly.GetType(p[0]);
         Component c = scene.Find(type)[n];
-        type.GetMethod(p[1], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null)
-            .Invoke(c, null);
+        type.GetMethod(p[1], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null,
+            args == null ? Type.EmptyTypes : new[] { typeof(string) }, null).Invoke(c, args);
     }
 
     static void Tile(string how, int n)
@@ -106,8 +113,18 @@ public static class Program
             Texture bg = ad.GetComponent<Renderer>().material.mainTexture;
             Console.WriteLine("table background " + bg.width + "x" + bg.height);
         }
+        if (scene.Obj("UI/Oper/Select").activeInHierarchy) Console.WriteLine("choice " + Tiles(Shown("UI/Oper/Select")));
+        if (scene.Obj("UI/Oper/Ting").activeInHierarchy)
+            Console.WriteLine("ting " + string.Join("  ", Shown("UI/Oper/Ting").Select(m => m.PaiVal + " ("
+                + scene.Obj("UI/Oper/Ting/num" + m.name.Substring(1)).GetComponent<UILabel>().text + " left)")));
         Majiang jin = scene.Obj("UI/Laizi/Jin").GetComponent<Majiang>();
         Console.WriteLine("wall " + scene.Row<DeskPai>(0).Count(m => m.Visible) + "  jin " + (jin.gameObject.activeInHierarchy ? jin.PaiVal.ToString() : "-"));
+    }
+
+    // The shown tiles of a row of the UI, left to right.
+    static List<Majiang> Shown(string row)
+    {
+        return scene.Obj(row).GetComponentsInChildren<Majiang>().OrderBy(m => m.transform.localPosition.x).ToList();
     }
 
     // Face-down or not yet known tiles show as ##.
