@@ -90,6 +90,7 @@ public class CpgPai : PaiArr
             foreach (Majiang mjscript in AllPai[i])
             {
                 mjscript.Visible = false;
+                mjscript.TurnRound = false;
             }
         }
     }

@@ -66,6 +66,7 @@ public class DachuPai : PaiArr
             foreach (Majiang pai in AllPai[row])
             {
                 pai.Visible = false;
+                pai.TurnRound = false;
             }
         }
     }
@@ -108,6 +109,7 @@ public class DachuPai : PaiArr
         {
             Debug.LogError("就翻你的牌!!!!!!!! " + playerIndex + " " + val + " " + DachuIndex[playerIndex]);
             AllPai[playerIndex][DachuIndex[playerIndex]].TurnRound = true;
+            DachuIndex[playerIndex]++;
             return;
         }
         else

@@ -13,6 +13,11 @@ public class GameMsg : MonoBehaviour {
             self = this;
 		MessageLogic.event_MessageArrivaled += DealGameMsg;
 	}
+
+	void OnDestroy()
+	{
+		MessageLogic.event_MessageArrivaled -= DealGameMsg;
+	}
 	
 	void DealGameMsg (MessageDate msg) {
 		if(msg.MessageCmd == 4)
@@ -456,7 +461,7 @@ public class GameMsg : MonoBehaviour {
 				}
 				ret.ani1[index[j]].Add("×" + maCount);
 				ret.ani0[index[j]].Add(GameString.cnString.SF_HuaFenJS);
-				ret.ani1[index[j]].Add("+" + (((maCount * huaCount - 1) / 5 + 1) * 5 * GameRun.Self.currDeskData.DeskDijin * 3).ToString());
+				ret.ani1[index[j]].Add("+" + ((maCount * huaCount + 4) / 5 * 5 * GameRun.Self.currDeskData.DeskDijin * 3).ToString());
 				if(ret.isPihu)
 				{
 					ret.ani0[index[j]].Add(" ");
@@ -482,7 +487,7 @@ public class GameMsg : MonoBehaviour {
 				}
 				ret.ani1[index[j]].Add(" ");
 				ret.ani0[index[j]].Add(" ");
-				ret.ani1[index[j]].Add("-"+ ((maCount * huaCount - 1) / 5 + 1) * 5 * GameRun.Self.currDeskData.DeskDijin);
+				ret.ani1[index[j]].Add("-"+ (maCount * huaCount + 4) / 5 * 5 * GameRun.Self.currDeskData.DeskDijin);
 				if(ret.isPihu)
 				{
 					ret.ani0[index[j]].Add(" ");
@@ -561,7 +566,7 @@ public class GameMsg : MonoBehaviour {
             dates.Add(msg.ReadByte());
         }
         List<byte> data1 = new List<byte>();
-		GameRun.Self.G_ReConnect(cardData_len,paiSelfValue,dwPaiThr,lastId,cardPeng_len,paiBlock1[0],paiBlock1,data1,remain,ReconnectCoinIndex,paiBlock,currOperPlayerID,dates);
+		GameRun.Self.G_ReConnect(cardData_len,paiSelfValue,dwPaiThr,lastId,cardPeng_len,paiBlocklength1 > 0 ? paiBlock1[0] : (byte)0,paiBlock1,data1,remain,ReconnectCoinIndex,paiBlock,currOperPlayerID,dates);
 		
 	}
     void DealMsg_4_100(MessageDate msg)

@@ -69,6 +69,14 @@ public class GameRun : MonoBehaviour
         }
 	}
 
+    void OnDestroy()
+    {
+        MessageLogic.event_DecodeMsg_2_11 -= MessageLogic_event_DecodeMsg_2_11;
+        MessageLogic.event_Desk -= MessageLogic_event_Desk;
+        MessageLogic.event_DeskPlayerChangeInfo -= MessageLogic_event_DeskPlayerChangeInfo;
+        MessageLogic.event_DecodeMsg_2_75 -= MessageLogic_event_DecodeMsg_2_75;
+    }
+
     [SerializeField]
     private Renderer ad_Material;
     void GetimgCallback(int ret, Texture2D Tex, object arg)
@@ -669,7 +677,7 @@ public class GameRun : MonoBehaviour
         currDeskData.CaifuPower = caifu;
         currDeskData.DeskDijin = dijin * caifu;
 
-        if (laiziArr[0] != 0)
+        if (laiziArr.Count > 0 && laiziArr[0] != 0)
         {
             uiLaizi.Self.Show(laiziArr, gangArr);
         }
@@ -795,7 +803,7 @@ public class GameRun : MonoBehaviour
         } 
 
         byte currplayeridx = 100;
-        if (waitfor > 1)
+        if (waitfor > 1 && len > 0)
         {
             currplayeridx = sf[dachuArr[dachuArr.Count - 1][1]];
         }

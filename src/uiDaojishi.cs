@@ -93,7 +93,7 @@ public class uiDaojishi : MonoBehaviour
 
     public void ShowOperAddTime(float tm)
     {
-        if (!flgAni)
+        if (flgAni)
         {
             expAniTime += tm;
         }

@@ -100,7 +100,7 @@ public class uiGameBegin : MonoBehaviour
         {
             coins.Add(new tmpMoney(i, Desk.Players[i].m_Coin0));
         }
-        coins.Sort((a, b) => { return (int)(b.coin - a.coin); });
+        coins.Sort((a, b) => { return b.coin.CompareTo(a.coin); });
         for (byte i = 0; i < 3; i++)
         {
 

@@ -141,7 +141,7 @@ public class uiSfItem : MonoBehaviour {
 		if(defen<0){
 			flg= "-";
 		}
-		StartCoroutine(numberAni(txtDefen,0,(long)Mathf.Abs((float)defen),flg,1f));
+		StartCoroutine(numberAni(txtDefen,0,System.Math.Abs(defen),flg,1f));
 	}
 
 	//-------------------- 数字动画 start

@@ -64,6 +64,12 @@ public class uiUserfrm : MonoBehaviour
         Hide();
     }
 
+    void OnDestroy()
+    {
+        OperWWW.Self.event_mychatoper -= new MyChatOper(Self_event_mychatoper);
+        MessageLogic.event_DecodeMsg_3_7 -= new Event_DecodeMsg_3_7(MessageLogic_event_DecodeMsg_3_7);
+    }
+
     void MessageLogic_event_DecodeMsg_3_7(int ret, Player player)
     {
         if(currPlayer == null)

@@ -145,7 +145,7 @@ public class uiUserinfo : MonoBehaviour
         for (int i = 0; i < 4; i++)
         {
             queTAni[i].gameObject.SetActive(false);
-            ret = "   " + arr[i];
+            ret = arr[i] + GameString.cnString.Tp_Hua;
             dingQueArr[i].text = ret;
             dingQueArr[i].gameObject.SetActive(true);
         }

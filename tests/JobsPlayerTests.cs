@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -133,6 +134,9 @@ public class JobsPlayerTests
             Assert.Equal(new Vector3(-94, 0, 0), t.Scene.Obj("UI/Oper/Btns/btnChi").transform.localPosition);
             Assert.True(t.On("UI/Daojishi"));
             oper.sm_chi_click();
+            // the choice adds 5 s to the 8 s countdown
+            t.Run(9f);
+            Assert.True(t.On("UI/Daojishi"));
             Assert.Equal("btnGuo", Btns(t));
             Majiang[] sel = t.Scene.Obj("UI/Oper/Select").GetComponentsInChildren<Majiang>();
             Assert.Equal(new byte[] { 10, 11, 12, 11, 12, 13 }, sel.Select(m => m.PaiVal));
@@ -385,6 +389,17 @@ public class JobsPlayerTests
             Assert.Equal("800", t.Text("UI/Info/User2/Coin"));
             t.Send("3 3 b:0 " + Rec(1005, "新人", 2, 800));
             Assert.False(t.On("UI/Info/User2"));
+        }
+        using (Table t = new Table())
+        {
+            // The table scene unloads and loads again: a game over readies once, from the new scene.
+            Engine.Reset();
+            t.Scene = TableScene.Build();
+            t.Run(0.1f);
+            Thread.Sleep(300);
+            t.Send("3 4 b:2 s: i:0");
+            Thread.Sleep(200);
+            t.Sent(4, 1, 1);
         }
     }
 }

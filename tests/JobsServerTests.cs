@@ -388,6 +388,15 @@ public class JobsServerTests
             // my turn again: the countdown plays for me
             Assert.Equal(new byte[] { 0, 1, 12, 0 }, Answer(t, 4, 21));
         }
+        using (Table t = new Table())
+        {
+            // back during the deal: no jin and no table records yet; the client answers the deal
+            t.Send(Seating);
+            t.Send("4 60 b:0 bytes:16,17,16,16 bytes:10,2,11,2,12,2,13,2,14,2,15,2,16,2,17,2 bytes:3,4,0,0 b:0 b:0"
+                + " b:10 b:64 b:1 i:2 i:50 b:0 b:0 b:4 bytes:0,0,0,0");
+            Assert.Equal(new byte[] { 0 }, Answer(t, 4, 10));
+            Assert.Equal(16, t.Scene.Hand(0).Count);
+        }
     }
 
     [Fact]

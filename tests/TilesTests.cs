@@ -141,6 +141,11 @@ public class TilesTests
         for (int i = 0; i < 20; i++)
             Engine.Step(0.02f);
         Assert.Equal(home, first.transform.localPosition);
+
+        // Next round a pung lands in the slots of last round's concealed kong: face up.
+        cpg.Init();
+        cpg.ShowOper(0, PaiOper.OPER_PENG, 22, false);
+        Assert.Equal(new byte[] { 22, 22, 22, 0 }, cpg.GetPlayerPai(0).Take(4));
         Assert.Empty(Engine.Errors);
     }
 
@@ -181,6 +186,18 @@ public class TilesTests
         Assert.Equal(new byte[] { 25, 0 }, dachu.GetPlayerPai(2).Take(2));
         dachu.Chupai(2, 27);
         Assert.Equal(new byte[] { 25, 27, 0 }, dachu.GetPlayerPai(2).Take(3));
+
+        // The dealer's robbed tile lies face down in its own slot; next round that slot is face up.
+        run.currDeskData.CurrZhuangIndex = 1;
+        run.currDeskData.QiangVal = 33;
+        dachu.Chupai(1, 33);
+        dachu.Chupai(1, 34);
+        Assert.Equal(new byte[] { 33, 34, 0 }, dachu.GetPlayerPai(1).Take(3));
+        Majiang robbed = Key(dachu, 1).GetChild(0).GetComponent<Majiang>();
+        Assert.True(robbed.TurnRound);
+        dachu.Init();
+        dachu.Chupai(1, 35);
+        Assert.False(robbed.TurnRound);
         Assert.Empty(Engine.Errors);
     }
 

@@ -9,7 +9,7 @@ namespace UnityEngine
     /// <summary>
     /// Entry of the stand-in engine. Step(dt) runs one frame: Start for new behaviours, FixedUpdate,
     /// physics (Rigidbody velocity moves its transform), Update, coroutines, OnGUI, then
-    /// WaitForEndOfFrame coroutines. Reset() drops everything.
+    /// WaitForEndOfFrame coroutines. Reset() unloads (OnDestroy) and drops everything.
     /// </summary>
     public static class Engine
     {
@@ -45,6 +45,9 @@ namespace UnityEngine
 
         public static void Reset()
         {
+            // The scene unloads: OnDestroy for each behaviour that woke.
+            foreach (MonoBehaviour b in behaviours.ToArray())
+                if (b.awoken && !b.destroyed) Call(b, "OnDestroy", null);
             foreach (GameObject g in objects)
             {
                 g.destroyed = true;
