@@ -83,10 +83,10 @@ public class GameMsg : MonoBehaviour {
 	{
 	    MessageDate msg = new MessageDate();
 		MessageManage.InitMessageHead(msg, 4, 1);
-		byte ready = (byte)10;
+		byte ready = 10;
 		if (isReady)
 		{
-		    ready = (byte)20;
+		    ready = 20;
 		}
 		msg.WriteDate(ready);
 		MessageManage.SendMessage( msg);
@@ -428,7 +428,7 @@ public class GameMsg : MonoBehaviour {
 			long CoinZhong = msg.ReadInt64();
             msg.ReadInt64();
             long allCoin = Desk.Players[index[j]].m_Coin0 + CoinZhong;
-            long roomlimit = Room.GetRoomTypeByRoomIndex(Room.currRoomInfo.roomIndex).LimitCoin[(int)Room.currRoomInfo.coinType].limitMin;
+            long roomlimit = Room.GetRoomTypeByRoomIndex(Room.currRoomInfo.roomIndex).LimitCoin[Room.currRoomInfo.coinType].limitMin;
             if (allCoin < roomlimit)
                 ret.isdafei[index[j]] = true;
 			ret.Caifubeilv = GameString.cnString.Sf_djjb + ":" + caifubeilv + GameString.cnString.Sf_bei;

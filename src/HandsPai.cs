@@ -147,7 +147,7 @@ public class HandsPai : PaiArr
     {
         // Player 0's values are known, so the exact tile is hidden. The loop stops at the first
         // visible match, so holding a pair loses only one tile.
-        if (playerIndex == 0u)
+        if (playerIndex == 0)
         { //第0个玩家出牌 有特效
             for (int i = 0; i < AllPai[playerIndex].Count; i++)
             {

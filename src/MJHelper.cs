@@ -482,13 +482,13 @@ public class MJHelper
     {
         byte ret = 0;
         if (val < 8)
-            ret = (byte)1;
+            ret = 1;
         else if (val < 19)
-            ret = (byte)2;
+            ret = 2;
         else if (val < 30)
-            ret = (byte)3;
+            ret = 3;
         else if (val < 41)
-            ret = (byte)4;
+            ret = 4;
         return ret;
     }
 
@@ -678,7 +678,7 @@ public class MJHelper
     public void AskHuCallBack(byte ret, long hutype0, long hutype1, long hutype2)
     {
         bool flgNeedDelete = false;
-        if (ret != (byte)0)
+        if (ret != 0)
         {
             flgNeedDelete = true;
         }
@@ -780,7 +780,7 @@ public class MJHelper
         {
             return true;
         }
-        for (int i = ret; i <= (int)end; i++)
+        for (int i = ret; i <= end; i++)
         {
             if (tmp[i] > 0)
             {
@@ -794,7 +794,7 @@ public class MJHelper
                 {
                     tmp[ANYTHING_MAJIANG] += tmp[i];
                 }
-                if (dealAAA_ABC(tmp, ret, (int)end))
+                if (dealAAA_ABC(tmp, ret, end))
                 {
                     return true;
                 }
@@ -961,7 +961,7 @@ public class MJHelper
         }
         if (tingPaiJson.Keys.Count > 0)
         {
-            PlayerOper po = new PlayerOper(0, PaiOper.OPER_TING, (byte)0);
+            PlayerOper po = new PlayerOper(0, PaiOper.OPER_TING, 0);
             po.tingPaiDic = tingPaiJson;
             CurrOper.Add(po);
         }

@@ -219,7 +219,7 @@ public class uiMainOper : MonoBehaviour {
 				if(Desk.DeskType == (byte)DeskType.Match){
 					MessageLogic.SendMsg_3_1((byte)GameHall.change,0,0);
 				}else{
-					MessageLogic.SendMsg_2_11((byte)DeskMSG.light,(int)Room.currRoomInfo.roomIndex,0,0,0,0);
+					MessageLogic.SendMsg_2_11((byte)DeskMSG.light,Room.currRoomInfo.roomIndex,0,0,0,0);
 				}
 
 			}else if(Desk.Players[0].State==(byte)UserState.NormalHall){

@@ -200,7 +200,7 @@ public class uiSfItem : MonoBehaviour {
 				string numStr = string.Empty;
 				smoothval = passTime/ time;
 				if (passTime < time){
-					int p =  (int)Mathf.Lerp((float)bEachNum[currlen],(float)eEachNum[currlen]+20,smoothval);
+					int p =  (int)Mathf.Lerp(bEachNum[currlen],eEachNum[currlen]+20,smoothval);
 					p %= 10;
 					if(p==0) p=1;
 					int tmpnum = bEachNum[currlen];

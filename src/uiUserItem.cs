@@ -41,9 +41,9 @@ public class uiUserItem : MonoBehaviour
 		
 		long currCoin = player.m_Coin0;
 		if(currCoin >= 100000000){				//亿
-			lbCoin.text = System.Math.Round((double)(currCoin/100000000F),1).ToString()+ ConstString.Constring.coinScale[8];
+			lbCoin.text = System.Math.Round(currCoin/100000000F,1).ToString()+ ConstString.Constring.coinScale[8];
 		}else if(currCoin >= 10000){			//万
-			lbCoin.text = System.Math.Round((double)(currCoin/10000F),1).ToString()+ ConstString.Constring.coinScale[4];
+			lbCoin.text = System.Math.Round(currCoin/10000F,1).ToString()+ ConstString.Constring.coinScale[4];
 		}else{									//不带单位
 			lbCoin.text = currCoin.ToString();
 		}
