@@ -196,7 +196,7 @@ public class BuhuaPai : PaiArr
     /// <summary>
     ///  每个玩家可以放12个花牌
     /// </summary>
-    List<Majiang>[] AllPai = new List<Majiang>[4];
+    List<Majiang>[] AllPai = new List<Majiang>[cnPlayerNum];
     /// <summary>
     /// 摆放的12个花牌的实际坐标
     /// </summary>
@@ -204,6 +204,6 @@ public class BuhuaPai : PaiArr
     /// <summary>
     /// 当前花牌索引
     /// </summary>
-    byte[] BuhuaIndex = new byte[4];
+    byte[] BuhuaIndex = new byte[cnPlayerNum];
     #endregion
 }

@@ -124,7 +124,7 @@ public class CpgPai : PaiArr
         {
             for (int j = 0; j < 4; j++)
             {
-                int com = j * 4;
+                int com = j * cnOperPai;
                 if (AllPai[i][3 + com].Visible && AllPai[i][3 + com].TurnRound)
                 {
                     AllPai[i][3 + com].TurnRound = false;
@@ -196,7 +196,7 @@ public class CpgPai : PaiArr
                 {
                     if (currOper[playerIndex][i].Oper == PaiOper.OPER_PENG)
                     {
-                        int com = i * 4;
+                        int com = i * cnOperPai;
                         if (currOper[playerIndex][i].Pai == val)
                         {
                             AllPai[playerIndex][com + 3].PaiVal = val;
@@ -217,7 +217,7 @@ public class CpgPai : PaiArr
                 AllPai[playerIndex][index + 2].PaiVal = val;
                 AllPai[playerIndex][index + 3].PaiVal = val;
                 currOper[playerIndex].Add(new PlayerOper(playerIndex, oper, val));
-                for (int i = 0; i < 4; i++)
+                for (int i = 0; i < cnOperPai; i++)
                 {
                     AllPai[playerIndex][index + i].Visible = true;
                     AllPai[playerIndex][index + i].TurnRound = true;
@@ -370,7 +370,7 @@ public class CpgPai : PaiArr
     /// <summary>
     /// 每个玩家的20张吃碰杠牌
     /// </summary>
-    List<Majiang>[] AllPai = new List<Majiang>[4];
+    List<Majiang>[] AllPai = new List<Majiang>[cnPlayerNum];
     /// <summary>
     /// The twenty slot positions, computed once and shared by all four players.
     /// </summary>
@@ -378,7 +378,7 @@ public class CpgPai : PaiArr
     /// <summary>
     /// 当前吃碰杠操作
     /// </summary>
-    List<PlayerOper>[] currOper = new List<PlayerOper>[4];
+    List<PlayerOper>[] currOper = new List<PlayerOper>[cnPlayerNum];
 
     #endregion
 }

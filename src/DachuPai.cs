@@ -8,26 +8,26 @@ public class DachuPai : PaiArr
 
     [SerializeField]
     private Transform[] DachuPoint;
-    private List<Majiang>[] AllPai = new List<Majiang>[4];
+    private List<Majiang>[] AllPai = new List<Majiang>[cnPlayerNum];
     private Vector3[] allPaiPos = new Vector3[24];
-    private byte[] DachuIndex = new byte[4];
+    private byte[] DachuIndex = new byte[cnPlayerNum];
 
     void Start()
     {
-        for (int i = 0; i < 4; ++i)
+        for (int i = 0; i < cnPlayerNum; ++i)
         {
             AllPai[i] = new List<Majiang>();
             DachuIndex[i] = 0;
         }
 
         InitAllPos();
-        for (int row = 0; row < 4; ++row)
+        for (int row = 0; row < cnPlayerNum; ++row)
         {
-            for (int line = 0; line < 4; ++line)
+            for (int line = 0; line < cnLineNum; ++line)
             {
-                for (int zhu = 0; zhu < 6; ++zhu)
+                for (int zhu = 0; zhu < cnRowNum; ++zhu)
                 {
-                    int idx = line * 6 + zhu;
+                    int idx = line * cnRowNum + zhu;
                     GameObject obj = Instantiate(prefPai) as GameObject;
                     Majiang pai = obj.GetComponent<Majiang>();
                     pai.SetParent(keyPoint[row]);
@@ -55,13 +55,13 @@ public class DachuPai : PaiArr
 
     public void Init()
     {
-        for (int i = 0; i < 4; ++i )
+        for (int i = 0; i < cnPlayerNum; ++i )
         {
             DachuIndex[i] = 0; //这步把标记重置，好让床牌不用重新插入
         }
 
         CurrDachuPai = null;
-        for (int row = 0; row < 4; ++row)
+        for (int row = 0; row < cnPlayerNum; ++row)
         {
             foreach (Majiang pai in AllPai[row])
             {
@@ -73,7 +73,7 @@ public class DachuPai : PaiArr
 
     public void ReConncet(List<byte>[] DacPai, byte player)
     {
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < cnPlayerNum; i++)
         {
             if (player == i)
             {
@@ -166,7 +166,7 @@ public class DachuPai : PaiArr
             {
                 byte ind = CurrDachuPai.Owner;
 
-                if (ind < 4)
+                if (ind < cnPlayerNum)
                 {
                     DachuIndex[ind]--;
 
@@ -184,7 +184,7 @@ public class DachuPai : PaiArr
 
     public void FindPaiChangecol(byte val)
     {
-        for (int row = 0; row < 4; ++row)
+        for (int row = 0; row < cnPlayerNum; ++row)
         {
             foreach (Majiang pai in AllPai[row])
             {

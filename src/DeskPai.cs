@@ -48,7 +48,7 @@ public class DeskPai : PaiArr
     void Start()
     {
         InitAllPos();
-        for (int row = 0; row < 4; ++row)
+        for (int row = 0; row < cnPlayerNum; ++row)
         {
             for (int line = 0; line < cnRowNum; ++line)
             {
@@ -187,9 +187,9 @@ public class DeskPai : PaiArr
                 saiziMin = saizi[0];
             if (saiziMin > saizi[1])
                 saiziMin = saizi[1];
-        int pos = (zhuangIdx + saiziNum - 1) % 4;
+        int pos = (zhuangIdx + saiziNum - 1) % cnPlayerNum;
         int idx = 15 - saiziMin;
-        int headIdx = pos * cnRowNum * 2 + idx * 2 + 1;
+        int headIdx = pos * cnRowNum * cnLayerNum + idx * cnLayerNum + 1;
 
         for (int i = headIdx; i > -1; --i) //先增加上面一层
         {

@@ -575,7 +575,7 @@ public class GameMsg : MonoBehaviour {
         GameRun.Self.currDeskData.rec4_100Cmd = by1;
         if (by1 == 2 && MessageLogic.OnGameOver() == 0)
         {
-            uiMainOper.Self.ShowGameOper(2);
+            uiMainOper.Self.ShowGameOper((byte)GameFrom.start);
         }
     }
         

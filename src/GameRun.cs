@@ -103,7 +103,7 @@ public class GameRun : MonoBehaviour
         }
         else
         {
-            uiMainOper.Self.ShowGameOper(1);
+            uiMainOper.Self.ShowGameOper((byte)GameFrom.ready);
         }
     }
     public void showPay()
@@ -181,7 +181,7 @@ public class GameRun : MonoBehaviour
     {
         switch (way)
         {
-            case 0:
+            case (int)PaiState.Click:
                 SoundHelper.Self.PlaySound("mouseClick");
                 if (playerHandsPai.CanChupai)
                 {
@@ -306,7 +306,7 @@ public class GameRun : MonoBehaviour
                     GameMsg.Self.SendMsg_4_1(true);
                 }
 
-                if (Desk.DeskType == 0)
+                if (Desk.DeskType == (int)DeskType.Match)
                 {
                     uiMainOper.Self.Hide();
                 }
@@ -314,7 +314,7 @@ public class GameRun : MonoBehaviour
                 {
                     UIManage.Self.GetFrm<UIFrmTips>()
                         .Show(string.Format(ConstString.Constring.strCreateDeskTip, Desk.DeskPwd));
-                    uiMainOper.Self.ShowGameOper(1);
+                    uiMainOper.Self.ShowGameOper((byte)GameFrom.ready);
                 }
                 break;
             case (int)Desk_event_type.GameOver://2:单局游戏结束
@@ -324,7 +324,7 @@ public class GameRun : MonoBehaviour
             case (int)Desk_event_type.GameAllOver://4:全部游戏结束
                 if (currDeskData.CurrGameState != (int)GameRunState.OverOnce)
                 {
-                    uiMainOper.Self.ShowGameOper(1);
+                    uiMainOper.Self.ShowGameOper((byte)GameFrom.ready);
                 }
                 else
                 {
@@ -389,7 +389,7 @@ public class GameRun : MonoBehaviour
         uiGameOper.Self.Hide();
         isBuQiangClick = false;
         uiLaizi.Self.Init();
-        if (Desk.DeskType == 0)
+        if (Desk.DeskType == (int)DeskType.Match)
         {
             if (Desk.Players[0].Deskid <= 0)
             {
@@ -983,7 +983,7 @@ public class GameRun : MonoBehaviour
     {
         playerDachupai.ClearDachu();
         yield return 1;
-        if (oper == 0)
+        if (oper == PaiOper.OPER_NULL)
         {
             playerDeskPai.Fapai(1, true);
             playerHandsPai.Qipai(palyeridx, oper, pai);

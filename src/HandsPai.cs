@@ -27,7 +27,7 @@ public class HandsPai : PaiArr
     const int cnPaiNum = 17;
 
     //每个人的手牌序列
-    List<Majiang>[] AllPai = new List<Majiang>[4];
+    List<Majiang>[] AllPai = new List<Majiang>[cnPlayerNum];
 
 
     //每张牌的本地坐标
@@ -80,10 +80,10 @@ public class HandsPai : PaiArr
         
         // The rows must exist before the pooling loop below adds to them. Each row ends with
         // exactly cnPaiNum tiles in slot order.
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < cnPlayerNum; i++)
             AllPai[i] = new List<Majiang>();
         InitAllPos();
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < cnPlayerNum; i++)
 		{
             for (int jj = 0; jj < cnPaiNum; jj++)
             {
@@ -133,7 +133,7 @@ public class HandsPai : PaiArr
     {
         // Sends every pooled tile back to its home slot and hides it. This needs Start to have
         // filled the rows.
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < cnPlayerNum; i++)
         {
             for (int j = 0; j < cnPaiNum; j++)
             {
@@ -792,7 +792,7 @@ public class HandsPai : PaiArr
     {
         // Reveals seats 1..3 from per-seat value lists. The remaining values fill visible slots
         // 1..16 in order, and the next unused value, if any, goes to slot 0.
-        for(byte i=1;i<4;i++)
+        for(byte i=1;i<cnPlayerNum;i++)
         {
             int j = 0;
             if(lastpai[i]>0)
@@ -823,7 +823,7 @@ public class HandsPai : PaiArr
     {
         // Returns a fixed camera-target slot for the first seat, in index order, whose HaveHupai
         // flag is set. Returns null when no seat has one.
-        for (byte i = 0; i < 4;i++)
+        for (byte i = 0; i < cnPlayerNum;i++)
         { 
             if(GameRun.Self.currDeskData.HaveHupai[i])
             {
@@ -868,7 +868,7 @@ public class HandsPai : PaiArr
     {
         if(ret==1)
         {
-            for(byte i=0;i<4;i++)
+            for(byte i=0;i<cnPlayerNum;i++)
             {
                 if(GameRun.Self.currDeskData.HaveHupai[i])
                 {
@@ -887,7 +887,7 @@ public class HandsPai : PaiArr
         }
         else if(ret==2)
         {//玩家输了 则播放导牌的动画
-            for (byte i = 0; i < 4; i++)
+            for (byte i = 0; i < cnPlayerNum; i++)
             {
                 if (!GameRun.Self.currDeskData.HaveHupai[i])
                 {
@@ -907,7 +907,7 @@ public class HandsPai : PaiArr
         else if(ret==3)
         {//所有牌转换成3d 然后导牌播放完毕
             this.To3D();
-            for (byte i = 0; i < 4; i++)
+            for (byte i = 0; i < cnPlayerNum; i++)
             {
                 for (int j = 0; j < cnPaiNum; j++)
                 {
@@ -955,7 +955,7 @@ public class HandsPai : PaiArr
     public void ReConncet(byte[] hands, List<byte> mypai)//重连接
     {
         //剩下的牌设置手动翻起来
-        for(byte i=1;i<4;i++)
+        for(byte i=1;i<cnPlayerNum;i++)
         {
             for(byte j=0;j<hands[i];j++)
             {

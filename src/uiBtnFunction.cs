@@ -162,11 +162,11 @@ public class uiBtnFunction : MonoBehaviour
         else
         {
             Hide();
-            if (Desk.Players[0].State == 0)
+            if (Desk.Players[0].State == (byte)UserState.NormalHall)
             {
                 UIManage.Self.LeaveGame();
             }
-            else if (Desk.Players[0].State != 20)
+            else if (Desk.Players[0].State != (byte)UserState.Playing)
             {
                 UIManage.Self.LeaveGame();
             }

@@ -146,22 +146,22 @@ public class uiDaojishi : MonoBehaviour
                         GameRun.Self.DaojishiOver();
                         PaiArr.ReColor();
                         break;
-                    case 3:
-                        if (Desk.Players[0].State != 0)
+                    case (byte)OperType.AUTO:
+                        if (Desk.Players[0].State != (byte)UserState.NormalHall)
                         {
-                            if (Desk.DeskType == 0)
+                            if (Desk.DeskType == (int)DeskType.Match)
                             {
-                                MessageLogic.SendMsg_3_1((byte)2, 0, 0);
+                                MessageLogic.SendMsg_3_1((byte)GameHall.begin, 0, 0);
                             }
                             else if (Desk.DeskType == 1)
                             {
                                 if (Desk.Owner != Desk.Players[0].Uid)
                                 {
-                                    MessageLogic.SendMsg_3_1((byte)2, 0, 0);
+                                    MessageLogic.SendMsg_3_1((byte)GameHall.begin, 0, 0);
                                 }
                             }
                         }
-                        uiMainOper.Self.ShowGameOper(1);
+                        uiMainOper.Self.ShowGameOper((byte)GameFrom.ready);
                         break;
                     case 5:
                         uiGameBegin.Self.HideJiabei();
@@ -175,7 +175,7 @@ public class uiDaojishi : MonoBehaviour
                         outTimeCount++;
                         if (outTimeCount > 1)
                         {
-                            uiMainOper.Self.ShowGameOper(3);
+                            uiMainOper.Self.ShowGameOper((byte)GameFrom.gaming);
                             isAutoState = true;
                         }
                     }

@@ -21,11 +21,11 @@ public class uiJiabeiFrm : MonoBehaviour
 	{
 		Player player = Desk.Players[0];
 		objself.SetActive(true);
-		ItemSrc item = player.Bag.FindItem(3);
+		ItemSrc item = player.Bag.FindItem((int)Bookbag_itemId.JiaBei);
 		int cnt = 0;
 		if (item != null)
 		{
-			cnt = player.Bag.FindItem(3).Count;
+			cnt = player.Bag.FindItem((int)Bookbag_itemId.JiaBei).Count;
 		}
 		currHave.text = cnt.ToString();
 		twAni.PlayForward();
@@ -37,32 +37,32 @@ public class uiJiabeiFrm : MonoBehaviour
 	#region Mono Method
 	public void sm_1_Click()
 	{
-		ItemSrc item = Desk.Players[0].Bag.FindItem(3);
+		ItemSrc item = Desk.Players[0].Bag.FindItem((int)Bookbag_itemId.JiaBei);
 		if (item != null && item.Count > 0)
 		{
-			MessageLogic.SendMsg_2_74(3, 1, 0, 0, 0, string.Empty);
+			MessageLogic.SendMsg_2_74((int)Bookbag_itemId.JiaBei, 1, 0, 0, 0, string.Empty);
 			Hide();
 			uiDaojishi.Self.Hide();
 		}
 		else
 		{
-			ShopItem shopitem = ShopConfig.GetShopItemByID(3);
+			ShopItem shopitem = ShopConfig.GetShopItemByID((int)Bookbag_itemId.JiaBei);
 			UIManage.Self.GetFrm<UIFrmShopBuyItem>().ShowBuyItem(shopitem);
 		}
 	}
 
 	public void sm_2_Click()
 	{
-		ItemSrc item = Desk.Players[0].Bag.FindItem(3);
+		ItemSrc item = Desk.Players[0].Bag.FindItem((int)Bookbag_itemId.JiaBei);
 		if (item != null && item.Count > 1)
 		{
-			MessageLogic.SendMsg_2_74(3, 2, 0, 0, 0, string.Empty);
+			MessageLogic.SendMsg_2_74((int)Bookbag_itemId.JiaBei, 2, 0, 0, 0, string.Empty);
 			Hide();
 			uiDaojishi.Self.Hide();
 		}
 		else
 		{
-			ShopItem shopitem = ShopConfig.GetShopItemByID(3);
+			ShopItem shopitem = ShopConfig.GetShopItemByID((int)Bookbag_itemId.JiaBei);
 			UIManage.Self.GetFrm<UIFrmShopBuyItem>().ShowBuyItem(shopitem);
 		}
 	}
@@ -75,16 +75,16 @@ public class uiJiabeiFrm : MonoBehaviour
 				ShowAllSuccesTips(ConstString.Constring.strCanSai2, 10);
 			return;
 		}
-		ItemSrc item = Desk.Players[0].Bag.FindItem(3);
+		ItemSrc item = Desk.Players[0].Bag.FindItem((int)Bookbag_itemId.JiaBei);
 		if (item != null && item.Count > 3)
 		{
-			MessageLogic.SendMsg_2_74(3, 4, 0, 0, 0, string.Empty);
+			MessageLogic.SendMsg_2_74((int)Bookbag_itemId.JiaBei, 4, 0, 0, 0, string.Empty);
 			Hide();
 			uiDaojishi.Self.Hide();
 		}
 		else
 		{
-			ShopItem shopitem = ShopConfig.GetShopItemByID(3);
+			ShopItem shopitem = ShopConfig.GetShopItemByID((int)Bookbag_itemId.JiaBei);
 			UIManage.Self.GetFrm<UIFrmShopBuyItem>().ShowBuyItem(shopitem);
 		}
 	}
