@@ -26,8 +26,7 @@ public class EffectHelper : MonoBehaviour
 
         for (int i = 0; i < 9; ++i)
         {
-            List<GameObject> efflist = new List<GameObject>();
-            dicAlleff.Add((EffectNameIndex)i, efflist);
+            dicAlleff.Add((EffectNameIndex)i, new List<GameObject>());
         }
     }
 

@@ -380,8 +380,7 @@ public class GameMsg : MonoBehaviour {
         num = msg.ReadByte();
 		for(byte i=0;i<num;i++)
 		{
-			byte sid = i;
-			byte index = Desk.GetPlayerIndexBySiteId(sid);
+			byte index = Desk.GetPlayerIndexBySiteId(i);
 			updateList[index] = msg.ReadByte();
 		}
 		GameRun.Self.G_SetLeftPai(clientCards,huaPai,paiLeft,updateList);

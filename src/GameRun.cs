@@ -480,8 +480,7 @@ public class GameRun : MonoBehaviour
     {
         if (oper == 0)
         {
-            int txt = mjHelper.checkQiangJin(0, huVal);
-            uiGameOper.Self.CheckQiangJin(txt, paiVal);
+            uiGameOper.Self.CheckQiangJin(mjHelper.checkQiangJin(0, huVal), paiVal);
         }
         if (oper != 0)
         {

@@ -697,8 +697,7 @@ public class MJHelper
         }
         if (flgNeedDelete)
         {
-            int c = CurrOper.Count - 1;
-            for (int i = c; i > -1; i--)
+            for (int i = CurrOper.Count - 1; i > -1; i--)
             {
                 if (CurrOper[i].Oper == PaiOper.OPER_HU)
                 {
@@ -1045,8 +1044,7 @@ public class MJHelper
         if (hu7Dui(hand) == 1)
         {
             Array.Copy(hands, tmp, CNT_STRING_MAX_MAJIANG);
-            List<byte> vals = getTing7Dui(tmp);
-            foreach (byte val in vals)
+            foreach (byte val in getTing7Dui(tmp))
             {
                 if(!ret.Contains(val))
                     ret.Add(val);

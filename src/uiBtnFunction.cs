@@ -73,8 +73,7 @@ public class uiBtnFunction : MonoBehaviour
     public void ReShow()
     {
         Init();
-        int num = GameRun.Self.currDeskData.DeskDijin;
-        txtCurrShow.text = num.ToString();
+        txtCurrShow.text = GameRun.Self.currDeskData.DeskDijin.ToString();
         txtCurrShow.gameObject.SetActive(true);
         txtCurrShow.transform.localScale = new Vector3(1f, 1f, 1f);
     }

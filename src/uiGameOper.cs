@@ -521,8 +521,7 @@ public class uiGameOper : MonoBehaviour
 	/// </summary>
 	public void sm_qiangjin_click()
 	{
-		MJHelper helper = GameRun.Self.mjHelper;
-		int ret = helper.checkQiangJin(0, 0);
+		int ret = GameRun.Self.mjHelper.checkQiangJin(0, 0);
 		if (ret != 0)
 		{
 			Debug.LogError("GameRun.Self.currDeskData.QiangVal:" + GameRun.Self.currDeskData.QiangVal);

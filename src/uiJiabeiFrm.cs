@@ -46,8 +46,7 @@ public class uiJiabeiFrm : MonoBehaviour
 		}
 		else
 		{
-			ShopItem shopitem = ShopConfig.GetShopItemByID((int)Bookbag_itemId.JiaBei);
-			UIManage.Self.GetFrm<UIFrmShopBuyItem>().ShowBuyItem(shopitem);
+			UIManage.Self.GetFrm<UIFrmShopBuyItem>().ShowBuyItem(ShopConfig.GetShopItemByID((int)Bookbag_itemId.JiaBei));
 		}
 	}
 
@@ -62,8 +61,7 @@ public class uiJiabeiFrm : MonoBehaviour
 		}
 		else
 		{
-			ShopItem shopitem = ShopConfig.GetShopItemByID((int)Bookbag_itemId.JiaBei);
-			UIManage.Self.GetFrm<UIFrmShopBuyItem>().ShowBuyItem(shopitem);
+			UIManage.Self.GetFrm<UIFrmShopBuyItem>().ShowBuyItem(ShopConfig.GetShopItemByID((int)Bookbag_itemId.JiaBei));
 		}
 	}
 
@@ -84,8 +82,7 @@ public class uiJiabeiFrm : MonoBehaviour
 		}
 		else
 		{
-			ShopItem shopitem = ShopConfig.GetShopItemByID((int)Bookbag_itemId.JiaBei);
-			UIManage.Self.GetFrm<UIFrmShopBuyItem>().ShowBuyItem(shopitem);
+			UIManage.Self.GetFrm<UIFrmShopBuyItem>().ShowBuyItem(ShopConfig.GetShopItemByID((int)Bookbag_itemId.JiaBei));
 		}
 	}
 

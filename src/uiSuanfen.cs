@@ -22,8 +22,7 @@ public class uiSuanfen : MonoBehaviour {
 
 	void FindTransform(Transform[] tmp){
 		for(int i=0;i<tmp.Length; i++) {
-			string userpath = "user"+i;
-			tmp[i] = gameObject.transform.FindChild(userpath).GetComponent<Transform>();
+			tmp[i] = gameObject.transform.FindChild("user"+i).GetComponent<Transform>();
 		}
 	}
 

@@ -140,24 +140,20 @@ public class uiUserinfo : MonoBehaviour
     }
     IEnumerator showHuaNum(byte[] arr)
     {
-        string ret = string.Empty;
         yield return new WaitForSeconds(0.3f);
         for (int i = 0; i < 4; i++)
         {
             queTAni[i].gameObject.SetActive(false);
-            ret = arr[i] + GameString.cnString.Tp_Hua;
-            dingQueArr[i].text = ret;
+            dingQueArr[i].text = arr[i] + GameString.cnString.Tp_Hua;
             dingQueArr[i].gameObject.SetActive(true);
         }
     }
     public void ReShowShowHuaNum(byte[] arr)
     {
-        string ret = string.Empty;
         for (int i = 0; i < 4; i++)
         {
             queTAni[i].gameObject.SetActive(false);
-            ret = arr[i] + GameString.cnString.Tp_Hua;
-            dingQueArr[i].text = ret;
+            dingQueArr[i].text = arr[i] + GameString.cnString.Tp_Hua;
             dingQueArr[i].gameObject.SetActive(true);
         }
     }
