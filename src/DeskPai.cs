@@ -66,8 +66,8 @@ public class DeskPai : PaiArr
             }
         }
 
-        GameObject obj2 = Instantiate(prefPai) as GameObject;
-        Laizipi = obj2.GetComponent<Majiang>();
+        GameObject laizipiObj = Instantiate(prefPai) as GameObject;
+        Laizipi = laizipiObj.GetComponent<Majiang>();
         Laizipi.SetParent(transform);
         Laizipi.Visible = false;
     }

@@ -186,20 +186,18 @@ public class GameMsg : MonoBehaviour {
 		byte[] dice = {msg.ReadByte(),msg.ReadByte(),msg.ReadByte(),msg.ReadByte()};
 		byte jin1 = msg.ReadByte();
 		msg.ReadByte();
-		byte jinnum=msg.ReadByte();
-		byte jin;
-		List<byte> jinCollect = new List<byte>();
-		for(int i=0;i<jinnum;i++)
+		byte paiNum=msg.ReadByte();
+		List<byte> paiArr = new List<byte>();
+		for(int i=0;i<paiNum;i++)
 		{
-			jin = msg.ReadByte();
-			jinCollect.Add(jin);
+			paiArr.Add(msg.ReadByte());
 		}
 
-		byte mysid = Desk.GetPlayerIndexBySiteId(sid);
+		byte index = Desk.GetPlayerIndexBySiteId(sid);
 		byte bankIndex = Desk.GetPlayerIndexBySiteId(banker);
-		if (mysid == 0)
+		if (index == 0)
 		{
-			GameRun.Self.G_Begin(bankIndex,dice,jinCollect,jin1);
+			GameRun.Self.G_Begin(bankIndex,dice,paiArr,jin1);
 		}
 	}
 
@@ -230,10 +228,10 @@ public class GameMsg : MonoBehaviour {
     void DealMsg_4_12(MessageDate msg)
     {
         int CaifuBeilv = msg.ReadInt32();
-        int caifu = msg.ReadInt32();
+        int zhuozidijin = msg.ReadInt32();
         msg.ReadInt32();
         msg.ReadInt32();
-        GameRun.Self.G_SetCaifu(CaifuBeilv, caifu);
+        GameRun.Self.G_SetCaifu(CaifuBeilv, zhuozidijin);
     }
     
     void DealMsg_4_13(MessageDate msg)
@@ -259,21 +257,21 @@ public class GameMsg : MonoBehaviour {
     }
     void DealMsg_4_14(MessageDate msg)
     {
-        byte sid = msg.ReadByte();
+        byte oper = msg.ReadByte();
         byte index = Desk.GetPlayerIndexBySiteId(msg.ReadByte());
-        byte qiangIndex = msg.ReadByte();
-        byte times = msg.ReadByte();
-        GameRun.Self.G_QiangJin(sid,index, qiangIndex, times);
+        byte paiVal = msg.ReadByte();
+        byte huVal = msg.ReadByte();
+        GameRun.Self.G_QiangJin(oper,index, paiVal, huVal);
     }
 	void DealMsg_4_20(MessageDate msg)
 	{
 		byte sid = msg.ReadByte();
 		PaiOper oper = (PaiOper)msg.ReadInt32();
-		byte destSite = msg.ReadByte();
-		int uidTable = msg.ReadInt32();
+		byte pai = msg.ReadByte();
+		int leftNum = msg.ReadInt32();
 		byte index = Desk.GetPlayerIndexBySiteId(sid);
-        byte type = msg.ReadByte();
-		GameRun.Self.G_Qipai(index, oper, destSite, uidTable,type);
+        byte huaNum = msg.ReadByte();
+		GameRun.Self.G_Qipai(index, oper, pai, leftNum,huaNum);
 	}
 
 	void DealMsg_4_21(MessageDate msg)
@@ -289,14 +287,14 @@ public class GameMsg : MonoBehaviour {
 	void DealMsg_4_22(MessageDate msg)
 	{
 		byte sid = msg.ReadByte();
-        byte index = msg.ReadByte();
-		long dwCanPeng = msg.ReadInt64();
-		long dwCanChi = msg.ReadInt64();
-        long dwCanGang = msg.ReadInt64();
+        byte ret = msg.ReadByte();
+		long hutype0 = msg.ReadInt64();
+		long hutype1 = msg.ReadInt64();
+        long hutype2 = msg.ReadInt64();
 		byte myid = Desk.GetPlayerIndexBySiteId(sid);
 		if (myid == 0)
 		{
-            GameRun.Self.mjHelper.AskHuCallBack(index, dwCanPeng, dwCanChi, dwCanGang);
+            GameRun.Self.mjHelper.AskHuCallBack(ret, hutype0, hutype1, hutype2);
 		}
 	}
 
@@ -316,7 +314,7 @@ public class GameMsg : MonoBehaviour {
             msg.ReadByte();
             msg.ReadByte();
             msg.ReadByte();
-			long Hufenhue  = msg.ReadInt64();
+			long huFan  = msg.ReadInt64();
 			long BaoPaiHu = msg.ReadInt64();
 			long GuaFengHu = msg.ReadInt64();
             result.winfan = msg.ReadInt32();
@@ -326,7 +324,7 @@ public class GameMsg : MonoBehaviour {
 			{
 			    msg.ReadByte();
 			}
-			result.Init(Hufenhue,BaoPaiHu,GuaFengHu);
+			result.Init(huFan,BaoPaiHu,GuaFengHu);
 			GameRun.Self.G_Hupai(result);
 		}
 	}
@@ -335,7 +333,7 @@ public class GameMsg : MonoBehaviour {
 	{
 		byte num = msg.ReadByte();
 		List<byte>[] clientCards = new List<byte>[num];
-		byte[] updateList=new byte[num];
+		byte[] lastPai=new byte[num];
         for(byte i=0;i<num;i++)
 		{
 			byte sid = msg.ReadByte();
@@ -381,9 +379,9 @@ public class GameMsg : MonoBehaviour {
 		for(byte i=0;i<num;i++)
 		{
 			byte index = Desk.GetPlayerIndexBySiteId(i);
-			updateList[index] = msg.ReadByte();
+			lastPai[index] = msg.ReadByte();
 		}
-		GameRun.Self.G_SetLeftPai(clientCards,huaPai,paiLeft,updateList);
+		GameRun.Self.G_SetLeftPai(clientCards,huaPai,paiLeft,lastPai);
 	}
 	
 	void DealMsg_4_50(MessageDate msg)
@@ -531,48 +529,48 @@ public class GameMsg : MonoBehaviour {
 			dataIndex = (byte)(dataIndex+tempRead);
 		}
 		
-		byte[] cardPeng_len = new byte[4];
-		msg.ReadDate(ref cardPeng_len);
-		byte paiBlocklength1 = msg.ReadByte();
-		List<byte> paiBlock1 = new List<byte>();
-		for (byte i = 0; i < paiBlocklength1; i ++)
+		byte[] saizi = new byte[4];
+		msg.ReadDate(ref saizi);
+		byte laiziNum = msg.ReadByte();
+		List<byte> laiziArr = new List<byte>();
+		for (byte i = 0; i < laiziNum; i ++)
 		{
-			paiBlock1.Add(msg.ReadByte());
+			laiziArr.Add(msg.ReadByte());
 		}
 		
-		byte blockLength = msg.ReadByte();
-		List<byte[]> paiBlock = new List<byte[]>();
-		for (byte i = 0; i < blockLength; i ++)
+		byte dachuNum = msg.ReadByte();
+		List<byte[]> dachuArr = new List<byte[]>();
+		for (byte i = 0; i < dachuNum; i ++)
 		{
 			byte[] bData = new byte[4];
 			msg.ReadDate(ref bData);
-			paiBlock.Add(bData);
+			dachuArr.Add(bData);
 		}
 		
 		byte currOperPlayerID = msg.ReadByte();
-		byte dwPaiThr = msg.ReadByte();
+		byte leftNum = msg.ReadByte();
       
 		
-		byte lastId = Desk.GetPlayerIndexBySiteId(msg.ReadByte());
-		int remain = msg.ReadInt32();
-		int ReconnectCoinIndex = msg.ReadInt32();
+		byte zhuangIdx = Desk.GetPlayerIndexBySiteId(msg.ReadByte());
+		int caifu = msg.ReadInt32();
+		int dijin = msg.ReadInt32();
 		msg.ReadByte();
 		msg.ReadByte();
-		byte dataNum = msg.ReadByte();
-        List<byte> dates = new List<byte>();
-        for (int i = 0; i < dataNum; i++)
+		byte huaSiteNum = msg.ReadByte();
+        List<byte> huaNum = new List<byte>();
+        for (int i = 0; i < huaSiteNum; i++)
         {
-            dates.Add(msg.ReadByte());
+            huaNum.Add(msg.ReadByte());
         }
-        List<byte> data1 = new List<byte>();
-		GameRun.Self.G_ReConnect(cardData_len,paiSelfValue,dwPaiThr,lastId,cardPeng_len,paiBlocklength1 > 0 ? paiBlock1[0] : (byte)0,paiBlock1,data1,remain,ReconnectCoinIndex,paiBlock,currOperPlayerID,dates);
+        List<byte> gangArr = new List<byte>();
+		GameRun.Self.G_ReConnect(cardData_len,paiSelfValue,leftNum,zhuangIdx,saizi,laiziNum > 0 ? laiziArr[0] : (byte)0,laiziArr,gangArr,caifu,dijin,dachuArr,currOperPlayerID,huaNum);
 		
 	}
     void DealMsg_4_100(MessageDate msg)
     {
-        byte by1 = msg.ReadByte();
-        GameRun.Self.currDeskData.rec4_100Cmd = by1;
-        if (by1 == 2 && MessageLogic.OnGameOver() == 0)
+        byte cmd = msg.ReadByte();
+        GameRun.Self.currDeskData.rec4_100Cmd = cmd;
+        if (cmd == 2 && MessageLogic.OnGameOver() == 0)
         {
             uiMainOper.Self.ShowGameOper((byte)GameFrom.start);
         }

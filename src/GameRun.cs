@@ -111,13 +111,13 @@ public class GameRun : MonoBehaviour
         long min = Room.GetRoomTypeByRoomIndex(Room.currRoomInfo.roomIndex).LimitCoin[Room.currRoomInfo.coinType].limitMin;
         if (Desk.Players[0].m_Coin0 < min && Room.currRoomInfo.coinType == 0)
         {
-            List<RoomType> Lty = Room.RoomList;
+            List<RoomType> roomList = Room.RoomList;
             Player p0 = Desk.Players[0];
-            for (int i = 0; i < Lty.Count; i++)
+            for (int i = 0; i < roomList.Count; i++)
             {
-                if (Lty[i].RoomState >= 0)
+                if (roomList[i].RoomState >= 0)
                 {
-                    if (Room.checkCanEnterRoom(p0, Lty[i], true) == true)
+                    if (Room.checkCanEnterRoom(p0, roomList[i], true) == true)
                     {
                         break;
                     }

@@ -517,12 +517,12 @@ public class HandsPai : PaiArr
     //查找并隐藏一张牌
     public void FindAndHide(byte pai, byte playerIndex)
     {
-        Majiang Fornt = this.FindPai(pai, playerIndex);
+        Majiang paiscript = this.FindPai(pai, playerIndex);
         // A missing tile is ignored, so asking to hide more copies than are held just stops when
         // none are left.
-        if (Fornt != null)
+        if (paiscript != null)
         {
-            Fornt.Visible = false;
+            paiscript.Visible = false;
         }
     }
 

@@ -894,7 +894,7 @@ public class MJHelper
     #region checkTing
     private void checkTing()
     {
-        Dictionary<byte, List<byte>> tingPaiJson = new Dictionary<byte, List<byte>>();
+        Dictionary<byte, List<byte>> tingPaiDic = new Dictionary<byte, List<byte>>();
         sbyte[] tmp = new sbyte[CNT_STRING_MAX_MAJIANG];
         sbyte[] hands = new sbyte[CNT_STRING_MAX_MAJIANG];
         if (GetHuaseNum()[queHuase] > 1)
@@ -927,13 +927,13 @@ public class MJHelper
                     {
                         Array.Copy(hands, tmp, CNT_STRING_MAX_MAJIANG);                        
                         tmp[i] -= 1;
-                        if (!tingPaiJson.ContainsKey(i))
+                        if (!tingPaiDic.ContainsKey(i))
                         {
-                            tingPaiJson.Add(i, getTing7Dui(tmp));
+                            tingPaiDic.Add(i, getTing7Dui(tmp));
                         }
                         else
                         {
-                            tingPaiJson[i].AddRange(getTing7Dui(tmp));
+                            tingPaiDic[i].AddRange(getTing7Dui(tmp));
                         }
                     }
                 }
@@ -946,22 +946,22 @@ public class MJHelper
                     {
                         Array.Copy(hands, tmp, CNT_STRING_MAX_MAJIANG);
                         tmp[i] -= 1;
-                        if (!tingPaiJson.ContainsKey(i))
+                        if (!tingPaiDic.ContainsKey(i))
                         {
-                            tingPaiJson.Add(i, getTingHu23333(tmp, nearPai));
+                            tingPaiDic.Add(i, getTingHu23333(tmp, nearPai));
                         }
                         else
                         {
-                            tingPaiJson[i].AddRange(getTingHu23333(tmp, nearPai));
+                            tingPaiDic[i].AddRange(getTingHu23333(tmp, nearPai));
                         }
                     }
                 }
             }
         }
-        if (tingPaiJson.Keys.Count > 0)
+        if (tingPaiDic.Keys.Count > 0)
         {
             PlayerOper po = new PlayerOper(0, PaiOper.OPER_TING, 0);
-            po.tingPaiDic = tingPaiJson;
+            po.tingPaiDic = tingPaiDic;
             CurrOper.Add(po);
         }
     }

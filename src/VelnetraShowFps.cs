@@ -7,7 +7,7 @@ using UnityEngine;
 public class VelnetraShowFps : MonoBehaviour
 {
 
-    float deltaTime = 0.0f;
+    float passTime = 0.0f;
     string currFps = string.Empty;
     int count;
     float AllTime = 0.5f;
@@ -20,12 +20,12 @@ public class VelnetraShowFps : MonoBehaviour
 
     void Update()
     {
-        deltaTime += Time.deltaTime;
+        passTime += Time.deltaTime;
         count++;
-        if (deltaTime > AllTime)
+        if (passTime > AllTime)
         {
-            currFps = (count / deltaTime).ToString("f2");
-            deltaTime = 0;
+            currFps = (count / passTime).ToString("f2");
+            passTime = 0;
             count = 0;
         }
 	}

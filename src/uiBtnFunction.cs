@@ -253,8 +253,8 @@ public class uiBtnFunction : MonoBehaviour
         using (var jc = new AndroidJavaClass(HallConfig.packageName))
         {
 
-            IntPtr uid = jc.GetRawClass();
-            if (uid.ToInt32() == 0)
+            IntPtr rawClass = jc.GetRawClass();
+            if (rawClass.ToInt32() == 0)
             {
                 return null;
             }
@@ -318,8 +318,8 @@ public class uiBtnFunction : MonoBehaviour
         transOther.SetActive(tmpvis);
         using (var jc = new AndroidJavaClass(HallConfig.packageName))
         {
-            IntPtr uid = jc.GetRawClass();
-            if (uid.ToInt32() == 0)
+            IntPtr rawClass = jc.GetRawClass();
+            if (rawClass.ToInt32() == 0)
             {
                 yield break;
             }

@@ -227,11 +227,11 @@ public class uiUserfrm : MonoBehaviour
         {
             if (!carArr.ContainsKey(currPlayer.MotoringID))
             {
-                GameObject aga = ResHelper.Self.GetCarObj(currPlayer.MotoringID);
-                carArr.Add(currPlayer.MotoringID, aga);
-                if (aga != null)
+                GameObject carobj = ResHelper.Self.GetCarObj(currPlayer.MotoringID);
+                carArr.Add(currPlayer.MotoringID, carobj);
+                if (carobj != null)
                 {
-                    Transform tran = aga.transform;
+                    Transform tran = carobj.transform;
                     tran.parent = this.carTrans;
                     tran.localPosition = Vector3.zero;
                     tran.localScale = new Vector3(1f, 1f, 1f);
