@@ -6,7 +6,7 @@ using Xunit;
 
 // Server-driven jobs: frames of the server stand-in reach the table scene; what the table then shows
 // and what the client answers.
-public class JobsServerTests
+public class ServerTests
 {
     // Room, desk and the four players of example/scripts/round.txt: I am uid 1001 at site 0.
     static readonly string[] Seating =

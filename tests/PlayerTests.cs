@@ -6,7 +6,7 @@ using Xunit;
 
 // The player's jobs at the table (discards, claim buttons, ting hints, robbing the jin) and the room,
 // item, card and desk messages, through the start's scene joined to the server stand-in.
-public class JobsPlayerTests
+public class PlayerTests
 {
     // A PLAYER record (src/MessageLogic.cs) in the script's syntax; rev = received gifts.
     static string Rec(int uid, string nick, int site, long coin, string rev = "b:0")
