@@ -141,12 +141,7 @@ public class uiUserinfo : MonoBehaviour
     IEnumerator showHuaNum(byte[] arr)
     {
         yield return new WaitForSeconds(0.3f);
-        for (int i = 0; i < 4; i++)
-        {
-            queTAni[i].gameObject.SetActive(false);
-            dingQueArr[i].text = arr[i] + GameString.cnString.Tp_Hua;
-            dingQueArr[i].gameObject.SetActive(true);
-        }
+        ReShowShowHuaNum(arr);
     }
     public void ReShowShowHuaNum(byte[] arr)
     {
